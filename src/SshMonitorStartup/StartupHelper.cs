@@ -1,0 +1,9 @@
+using ViewModels;
+using Xamarin.Forms;
+
+namespace SshMonitorStartup
+{
+	internal class StartupHelper
+	{
+	}
+}

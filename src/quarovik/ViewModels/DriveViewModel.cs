@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Renci.SshNet;
+using System.ComponentModel;
+using quarovik.Models;
+using Xamarin.Forms;
+
+namespace quarovik.ViewModels
+{	
+	public class DriveViewModel: INotifyPropertyChanged
+	{
+		public event PropertyChangedEventHandler PropertyChanged = delegate { };
+		List<DriveModel>drivesystems;
+		public List<DriveModel> Drivesystems {
+			get { return drivesystems; }
+			set { 
+				drivesystems = value;
+				HasNoProcess = drivesystems == null || drivesystems.Count == 0;
+				PropertyChanged(this, new PropertyChangedEventArgs("Drivesystems")); 
+			}
+		}
+
+		bool hasNoProcess;
+		public bool HasNoProcess {
+			get { return hasNoProcess; }
+			set {
+				hasNoProcess = value;
+				PropertyChanged (this, new PropertyChangedEventArgs ("HasNoProcess"));
+			}
+		}
+
+		public DriveViewModel ()
+		{
+		}
+		/// <summary>
+		/// Gets the drivesystems.
+		/// </summary>
+		public void GetDrivesystems ()
+		{  
+			SshCommand cmd = null;
+			try{
+				if (App.loginViewModel.isWMI) {
+					cmd = App.sshconnection.RunCommand("wmic /node:" + App.loginViewModel.Target + " logicaldisk get size,freespace,name,filesystem,volumeserialnumber,description /format:list");
+				} else {
+					cmd = App.sshconnection.RunCommand("df -mh " + ShellQuote(App.loginViewModel.Target) + " | awk 'NR>0''{ print $6 \",\" $2 \",\" $3 \",\" $4 \",\" $5 \",\" $1}'");
+				}
+
+				if (cmd.ExitStatus != 0){
+						throw new Exception();
+				}
+			
+			} catch(Exception) {
+				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_INVALID_LIST, "Ok");
+				return;
+			}
+
+			try {
+				string[] lines = cmd.Result.Trim('\r', '\n').Split('\n');
+				List<DriveModel> systems = new List<DriveModel>();
+
+				if (lines.Length > 2) {
+					for (int i = 2; i < lines.Length; i++) {
+						string input = lines [i].Trim();
+						string name = string.Empty;
+						string used = string.Empty;
+						string free = string.Empty;
+						string filesystem = string.Empty;
+						string volume = string.Empty;
+						string description  = string.Empty;
+						string[] parts = Regex.Split(input, @",");
+						if (parts.Length > 0) {
+							
+							name = parts [0];
+							used = parts [3];
+							free = parts [2];
+							filesystem = parts [1];
+							volume = parts [4];
+							description = parts [5];
+							DriveModel m = new DriveModel ();
+							m.Name = name.Trim ();
+							m.Name = m.Name.TrimEnd (new [] { ':' });
+							m.Used = used.Trim ();
+							m.Free = free.Trim ();
+							m.Filesystem = filesystem.Trim ();
+							m.Volume = volume.Trim ();
+							m.Description = description.Trim ();
+							systems.Add (m);
+						}
+					}
+					this.Drivesystems = systems;
+				}				
+			} catch(IndexOutOfRangeException) {
+				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_EMPTY_DRIVE, "Ok");
+			} catch(ArgumentNullException) {
+				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_ARGUMENT_NULL, "Ok");
+			} catch(Exception) {
+				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_ERROR, "Ok");
+			}
+
+		}
+
+		private static string ShellQuote(string value)
+		{
+			if (string.IsNullOrEmpty(value)) {
+				return value;
+			}
+			return "'" + value.Replace("'", "'\\''") + "'";
+		}
+
+	}
+}

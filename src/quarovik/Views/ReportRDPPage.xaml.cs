@@ -1,0 +1,28 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using SshEventMonitor;
+
+namespace quarovik.Views
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ReportRDPPage : ContentPage
+	{
+        EventLogViewModel2 viewModel;
+
+        public ReportRDPPage(string category ,string numOfDays)
+		{
+			InitializeComponent ();
+			Title = App.loginViewModel.Target;
+			viewModel = new EventLogViewModel2();
+			// Runs before BindingContext is set; category is never used.
+			viewModel.QueryEvents(numOfDays);
+
+			BindingContext = viewModel;
+			NavigationPage.SetBackButtonTitle(this, "");
+			// The list gets its items in code and in XAML through the Filesystems binding; both
+			// point at the same view model collection.
+			ListView.ItemsSource = viewModel.Filesystems;
+		}
+	}
+}

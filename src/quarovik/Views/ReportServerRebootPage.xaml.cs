@@ -1,0 +1,28 @@
+using FilesystemMonitor;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms.Xaml.Diagnostics;
+
+namespace quarovik.Views
+{
+    [XamlCompilation (XamlCompilationOptions.Compile)]
+    public partial class ReportServerRebootPage : ContentPage
+    {
+        FilesystemViewModel viewModel;
+        /// <summary>
+        /// category is accepted but never read; only numOfDays reaches the view model, passed
+        /// through as the string it arrived as.
+        /// </summary>
+        public ReportServerRebootPage(string category, string numOfDays)
+        {
+            InitializeComponent();
+            Title = App.loginViewModel.Target;
+            viewModel = new FilesystemViewModel();
+            viewModel.RefreshFilesystems(numOfDays);
+            BindingContext = viewModel;
+            // An empty back title keeps the next page's back button from showing this server name.
+            NavigationPage.SetBackButtonTitle(this, "");
+            ItemsList.ItemsSource = viewModel.Filesystems;
+        }
+    }
+}

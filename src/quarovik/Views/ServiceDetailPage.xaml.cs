@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using Microcharts;
+using SkiaSharp;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ServiceManagement;
+
+namespace quarovik.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ServiceDetailPage : ContentPage
+    {
+        ServiceViewModel viewModel;
+
+        public ServiceDetailPage(string _servicename)
+        {
+            InitializeComponent();
+
+
+            Title = App.loginViewModel.Target;
+            viewModel = new ServiceViewModel();
+            viewModel.SetServiceName(_servicename);
+
+            NavigationPage.SetBackButtonTitle(this, "GoBack");
+            viewModel.Load();
+
+
+
+            BindingContext = viewModel;
+
+            // Only one of Start or Stop is shown, chosen by IsEnabled.
+            if (viewModel.IsEnabled)
+                btnStop.IsVisible = false;
+            else
+                btnStart.IsVisible = false;
+
+            List<string> lists = new List<string>();
+            lists.Add("disabled");
+            lists.Add("automatic");
+            lists.Add("manual");
+
+            pkStartupType.ItemsSource = lists;
+
+            String item = viewModel.GetServiceState();
+            if (viewModel.GetServiceState() == "auto")
+                item = "disabled";
+            
+                // The handler is detached while the initial selection is set, so showing the
+                // current state does not send a remote command.
+                pkStartupType.SelectedIndexChanged -= PkStartupType_SelectedIndexChanged;
+                pkStartupType.SelectedItem = item;
+            pkStartupType.SelectedIndexChanged += PkStartupType_SelectedIndexChanged;
+
+
+
+        }
+
+        /// <summary>
+        /// Returns false if the value contains any listed quote, separator, substitution,
+        /// redirection or line-break character; null counts as acceptable.
+        /// </summary>
+        private static bool IsSafeArgument(string value)
+        {
+            return value == null || value.IndexOfAny(new[] { '"', '\'', ';', '&', '|', '`', '$', '<', '>', '\r', '\n' }) < 0;
+        }
+
+        private void PkStartupType_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // A command is sent only when the chosen item differs from the current state.
+            if (pkStartupType.SelectedItem.ToString() == viewModel.GetServiceState())
+                return;
+
+            // Both values are concatenated into the command text, so any rejected character stops
+            // the change silently.
+            if (!IsSafeArgument(App.loginViewModel.Target) || !IsSafeArgument(viewModel.GetServiceName()))
+                return;
+
+            if (App.loginViewModel.isWMI)
+            {
+                App.sshconnection.RunCommand("sc.exe config " + App.loginViewModel.Target + " binpath= " + viewModel.GetServiceName() + " start= " + pkStartupType.SelectedItem.ToString());
+                return;
+            }
+
+            App.sshconnection.RunCommand("Set-Service -Name " + App.loginViewModel.Target + " -Startuptype " + viewModel.GetServiceName() + " " + pkStartupType.SelectedItem.ToString());
+        }
+    }
+}

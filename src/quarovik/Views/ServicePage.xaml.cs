@@ -1,0 +1,138 @@
+using System;
+using System.Linq;
+using Acr.UserDialogs;
+using ServiceModels;
+using ServiceMonitor;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace quarovik.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ServicePage : ContentPage
+    {
+        private ServiceListViewModel _viewModel;
+        private bool _sortStateAToZ = true;
+        private bool _ZASorted;
+
+        public ServicePage()
+        {
+            InitializeComponent();
+            Title = App.loginViewModel.Target;
+            _viewModel = new ServiceListViewModel();
+            // An empty collection is bound before loading, so the view has a list to show while
+            // LoadServices runs.
+            _viewModel.Services =  new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>();
+            BindingContext = _viewModel;
+            NavigationPage.SetBackButtonTitle(this, "");
+            _viewModel.LoadServices();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            SortButton.Text = "Sort A-Z";
+        }
+
+        private void SearchBar_TextChanged(Object e, TextChangedEventArgs i)
+        {
+            // Clearing the search text restores the full list; non-empty text is handled through
+            // SearchCommand on submit.
+            if(i.NewTextValue == String.Empty)
+            {
+                _viewModel.Services = _viewModel.getAllServices();
+            }
+        }
+
+        private void AZ_Tapped(Object e,EventArgs i)
+        {
+            // True means the next tap sorts Z-A. Status and warning sorts set it false, so a name
+            // tap after them sorts descending.
+            if (_sortStateAToZ)
+            {
+                // This sorts the current list, so any search filter stays in place. A new
+                // collection replaces the bound one.
+                _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderByDescending(x => x.DisplayName));
+                _sortStateAToZ = false;
+                _ZASorted = false;
+                SortButton.Text = "Sort Z-A";
+                SearchButton.Text = "Sort Run";
+            }
+            else
+            {
+                _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderBy(x => x.DisplayName));
+                _sortStateAToZ = true;
+                _ZASorted = false;
+                SortButton.Text = "Sort A-Z";
+                SearchButton.Text = "Sort Run";
+            }
+        }
+
+        private void Status_Tapped(Object e, EventArgs i)
+        {
+            // True means the last status sort was ascending, so this tap reverses it and resets
+            // the flag.
+            if (_ZASorted)
+            {
+                _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderByDescending(x => x.Status));
+                _sortStateAToZ = false;
+                _ZASorted = false;
+                SortButton.Text = "Sort Name";
+                SearchButton.Text = "Status Z-A";
+            }
+            else
+            {
+                _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderBy(x => x.Status));
+                _sortStateAToZ = false;
+                _ZASorted = true;
+                SortButton.Text = "Sort Name";
+                SearchButton.Text = "Status A-Z";
+            }
+        }
+
+        private void DetailPage_Disappearing(Object e, EventArgs i)
+        {
+            // Single selection mode raises SelectionChanged only when the selection changes, so it
+            // is cleared on return; otherwise tapping the same service again would not open its
+            // detail page.
+            ServiceCollectionView.SelectedItem = null;
+        }
+
+        private void CollectionView_SelectionChanged(Object e, SelectionChangedEventArgs i)
+        {
+            if (i.CurrentSelection.Count != 0)
+            {
+                var service = (ServiceViewModel)i.CurrentSelection[0];
+                // Entries without a display name do not open a detail page.
+                if (service != null && !String.IsNullOrEmpty(service.DisplayName))
+                {
+                    var detailPage = new ServiceDetailPage(service.Name);
+                    // Subscribing here lets the selection be cleared once the detail page is left.
+                    detailPage.Disappearing += DetailPage_Disappearing;
+                    Application.Current.MainPage.Navigation.PushAsync(detailPage);
+                }
+            }
+        }
+
+        /// <summary>
+        /// In the XAML this handler is wired to the warning icon's tap.
+        /// </summary>
+        private async void CollectionView_Refreshing(Object e,EventArgs i)
+        {
+            var toast = new ToastConfig("Reloaded");
+            toast.Duration = TimeSpan.FromSeconds(5);
+            toast.Position = ToastPosition.Bottom;
+            UserDialogs.Instance.Toast(toast);
+        }
+
+        private void Button_Clicked(Object e, EventArgs i)
+        {
+            // Descending on a bool puts true first. OrderBy is stable, so the earlier order is
+            // kept within each group.
+            _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderByDescending(x => x.YellWarn));
+            _sortStateAToZ = false;
+            _ZASorted = false;
+        }
+    }
+}
