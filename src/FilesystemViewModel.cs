@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Diagnostics;
 using quarovik;
-using static EventRecords;
+using EventRecords;
 using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Logview-Viewmodel
 
 	internal class FilesystemViewModel : INotifyPropertyChanged

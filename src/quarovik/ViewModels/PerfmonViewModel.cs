@@ -1,7 +1,5 @@
 using quarovik.Models;
-using quarovik.Views.AboutView;
 using quarovik.Views.ComputerManagement;
-using quarovik.Views.MetroView;
 using quarovik.Views.SettingsPages;
 using System;
 using System.Diagnostics;

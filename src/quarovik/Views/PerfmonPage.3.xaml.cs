@@ -12,7 +12,6 @@ namespace quarovik.Views
 {
 	// Learn more about making custom code visible in the Xamarin.Forms previewer
 	// by visiting https://aka.ms/xamarinforms-previewer
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PerfmonPage : ContentPage
 	{
         #region INIT

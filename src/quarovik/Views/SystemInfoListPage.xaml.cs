@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Renci.SshNet.Security;
-using quarovik.Models.Api;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using quarovik.Views.ComputerManagement;

@@ -5,7 +5,6 @@ using SkiaSharp;
 using Microcharts;
 using quarovik.Helper;
 using Xamarin.Essentials;
-using quarovik.Pages.Services;
 using quarovik.Views.SettingsPages;
 
 namespace quarovik.Views.SettingsPages
