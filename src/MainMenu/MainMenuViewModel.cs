@@ -27,16 +27,16 @@ namespace MainMenu
 
 		public void loadHomedata() {
 			this.MenuItems = new List<HomeModel>();
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.REMOVE, Action = "Remove" , Image = "icon_remove.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.COPY, Action = "Copy" , Image = "icon_copy.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.MOVE, Action = "Move" , Image = "icon_move.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName =Constants.DOWNLOAD, Action = "Download" , Image = "icon_download.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.UPLOAD, Action = "Upload" , Image = "icon_upload.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTDIRECTORIES, Action = "ListDirectory" , Image = "icon_dir.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTDRIVE, Action = "Listdrive" , Image = "icon_hd.png"});
 			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTPROCESSES, Action = "ProcessList" , Image = "icon_ps.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.ABOUT, Action = "About" , Image = "icon_ps.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LOGOUT, Action = "Logout" , Image = "icon_logout.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTSERVICES, Action = "ServiceList" , Image = "icon_service.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTDRIVE, Action = "DriveList" , Image = "icon_hd.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTEVENTLOGS, Action = "NetworkadapterList" , Image = "icon_log.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.SYSTEMINFO, Action = "SystemInfoList" , Image = "icon_info.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.PERFMON, Action = "PerfmonList" , Image = "icon_perf.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.NETWORKTOOLS, Action = "TcpipList" , Image = "icon_net.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.REPORTS, Action = "ReportList" , Image = "icon_report.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.TARGET, Action = "Target" , Image = "icon_target.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.SETTINGS, Action = "Settings" , Image = "icon_settings.png"});
 		}
 
 		public void Logout()

@@ -5,16 +5,16 @@ namespace quarovik
     /// </summary>
     public static class Constants
     {
-        public const string REMOVE = "Remove";
-        public const string COPY = "Copy";
-        public const string MOVE = "Move";
-        public const string DOWNLOAD = "Download";
-        public const string UPLOAD = "Upload";
-        public const string LISTDIRECTORIES = "List directories";
+        public const string LISTSERVICES = "List services";
         public const string LISTDRIVE = "List drives";
         public const string LISTPROCESSES = "List processes";
-        public const string ABOUT = "About";
-        public const string LOGOUT = "Logout";
+        public const string LISTEVENTLOGS = "Event logs";
+        public const string SYSTEMINFO = "System information";
+        public const string PERFMON = "Performance";
+        public const string NETWORKTOOLS = "Network tools";
+        public const string REPORTS = "Reports";
+        public const string TARGET = "Target";
+        public const string SETTINGS = "Settings";
 
         public const string ALERT_INVALID_LIST = "The target returned an invalid list.";
         public const string ALERT_EMPTY_DRIVE = "The drive is empty.";

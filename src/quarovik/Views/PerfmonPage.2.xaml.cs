@@ -18,6 +18,12 @@ namespace quarovik.Views
         private static readonly Color FirstSeriesColor = Color.FromRgb(255, 130, 102);
         private static readonly Color SecondSeriesColor = Color.FromRgb(42, 157, 143);
 
+        // The views InitializeComponent builds (there is no XAML file for this page).
+        private RefreshView refreshView;
+        private ChartView cpuChart, memoryChart, diskChart, networkChart;
+        private Label cpuLabel, networkLabel;
+        private Frame cpuFrame, memoryFrame, diskFrame, networkFrame;
+
         /// <summary>
         /// Every binding path, caption and alignment is looked up by key, so a key that resolves to
         /// a different string silently breaks a binding or a converter.

@@ -23,14 +23,14 @@ namespace quarovik.Views
             viewModel.SetServiceName(_servicename);
 
             NavigationPage.SetBackButtonTitle(this, "GoBack");
-            viewModel.Load();
+            viewModel.LoadAttributes();
 
 
 
             BindingContext = viewModel;
 
             // Only one of Start or Stop is shown, chosen by IsEnabled.
-            if (viewModel.IsEnabled)
+            if (!viewModel.IsEnabled)
                 btnStop.IsVisible = false;
             else
                 btnStart.IsVisible = false;

@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Microcharts.Forms")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+2ddc696448c7f0daeb360c82b888d486cd62a9cf")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+79b195da4d88f2c1a0bcf04fdf07f0490705c935")]
 [assembly: System.Reflection.AssemblyProductAttribute("Microcharts.Forms")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Microcharts.Forms")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
