@@ -5,6 +5,7 @@ using System.Diagnostics;
 using quarovik;
 using EventRecords;
 using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Logview-Viewmodel
+	using App = quarovik.App;
 
 	internal class FilesystemViewModel : INotifyPropertyChanged
     {

@@ -13,6 +13,7 @@ using Xamarin.Forms;
 
 namespace ProcessMonitor
 {
+	using App = quarovik.App;
 	class ProcessListViewModel : INotifyPropertyChanged
 	{
 		private bool isRefreshing;

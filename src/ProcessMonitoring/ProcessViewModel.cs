@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Renci.SshNet;
-using quarovik;
 using quarovik.Models;
 
 namespace ProcessMonitoring
 {
+    using App = quarovik.App;
     class ProcessViewModel : INotifyPropertyChanged
     {
         // The fields of Parsing.ProcessStats, in the order they are listed.

@@ -8,6 +8,7 @@ using quarovik.Models;
 
 namespace ServiceManagement
 {
+    using App = quarovik.App;
     class ServiceViewModel : INotifyPropertyChanged
 
     {
@@ -183,7 +184,7 @@ namespace ServiceManagement
                     if (!string.IsNullOrEmpty(aLine))
                     {
                         //property and attribute information - we need to split based on colon
-                        string[] part = System.Text.RegularExpressions.Regex.Split(aLine, ":");
+                        string[] part = aLine.Split(new[] { ':' }, 2);
                         //part[0] is property info, part[1] is attribute
                         string property = part[0];
                         if (property.Trim().Equals("SERVICE_NAME"))

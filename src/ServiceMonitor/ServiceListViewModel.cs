@@ -13,6 +13,7 @@ using Xamarin.Forms;
 
 namespace ServiceMonitor
 {
+    using App = quarovik.App;
     /// <summary>
     /// View model for the services page: runs a service query for the chosen target over the shared
     /// SSH connection and exposes the parsed rows, a count and an empty flag for binding.

@@ -8,6 +8,8 @@ using quarovik;
 
 namespace SshEventMonitor
 {
+    using App = quarovik.App;
+
     class EventLogViewModel2 : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;

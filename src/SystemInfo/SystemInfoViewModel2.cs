@@ -16,6 +16,8 @@ using quarovik.Models;
 
 namespace SystemInfo
 {
+    using App = quarovik.App;
+
     internal class SystemInfoViewModel2 : INotifyPropertyChanged
     {
         ObservableCollection<OSModelGroup> _infoModels;

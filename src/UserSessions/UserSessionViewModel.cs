@@ -17,6 +17,8 @@ using SessionModels;
 
 namespace UserSessions
 {
+    using App = quarovik.App;
+
     internal class UserSessionViewModel : INotifyPropertyChanged
     {
         public string Text;

@@ -8,6 +8,8 @@ using quarovik;
 
 namespace ViewModels
 {
+    using App = quarovik.App;
+
     class LoginHistoryViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;

@@ -22,6 +22,9 @@ namespace quarovik
         public static bool demoVersion = false;
         static bool _WMI;
         public static string isPurchasedComplete = "";
+        // The target page's list: its storage key is a hidden string that SecureStorage refuses, so
+        // SaveTargets/LoadTargets keep nothing and the list lasts only while the app runs.
+        internal TargetStorage.TargetStore targets = new TargetStorage.TargetStore();
         public App()
         {
             InitializeComponent();

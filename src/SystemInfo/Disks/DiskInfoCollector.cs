@@ -9,6 +9,8 @@ using DiskInventory;
 
 namespace SystemInfo.Disks
 {
+    using App = quarovik.App;
+
     /// <summary>
     /// Queries the logical disks over SSH and parses each disk block into a DriveModel2 with sizes
     /// given in gigabytes.

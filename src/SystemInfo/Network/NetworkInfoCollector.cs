@@ -16,6 +16,8 @@ using Xamarin.Forms.Xaml;
 
 namespace SystemInfo.Network
 {
+    using App = quarovik.App;
+
     /// <summary>
     /// Collects network adapter settings over SSH. Only adapters that have an IP address are
     /// reported.

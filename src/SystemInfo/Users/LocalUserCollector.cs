@@ -8,6 +8,8 @@ using quarovik.Models;
 
 namespace SystemInfo.Users
 {
+    using App = quarovik.App;
+
     /// <summary>
     /// Runs a PowerShell query for local user accounts over the shared SSH connection and turns its
     /// list-formatted output into LocalUserModel entries.
@@ -97,7 +99,7 @@ namespace SystemInfo.Users
                         // Control characters and non-ASCII characters are removed from the
                         // description, because they could break the "name : value" lines that the
                         // parser relies on.
-                        result = App.sshconnection.RunCommand("$computer = \"" + EscapeForPowerShell(App.loginViewModel.Target) + "\"; Get-LocalUser | ForEach-Object { $lu = $_; $luo1 = Get-LocalUser -Name $_.Name | Get-CimInstance -ResourceName A* | Select-Object -Property AccountType;  $luo = (New-Object -TypeName psobject -Property @{AccountType = $luo1.AccountType;Name = $lu.Name;FullName = $lu.FullName;Caption = $lu.Description -replace ('[^\\x09\\x0A\\x0D\\x20-\\x7F]', '');Status =  $lu.Enabled;LocalAccount = $lu.PrincipalSource;PasswordExpires = $lu.PasswordExpires;Disabled = $lu.AccountExpires;LockOut = $lu.LockedOut;PasswordChangeable = $lu.Enabled;PasswordRequired = $lu.PasswordRequired;});$luo | Select-Object -Property @('AccountType', 'Name', 'FullName', 'Caption', 'Status', 'LocalAccount', 'PasswordExpires', 'Disabled', 'LockOut', 'PasswordChangeable', 'PasswordRequired')}");
+                        result = App.sshconnection.RunCommand("$computer = \"" + EscapeForPowerShell(App.loginViewModel.Target) + "\"; Get-LocalUser | ForEach-Object { $lu = $_; $luo1 = Get-LocalUser -Name $_.Name | Get-CimInstance -ResourceName A* | Select-Object -Property AccountType;  $luo = (New-Object -TypeName psobject -Property @{AccountType = $luo1.AccountType;Name = $lu.Name;FullName = $lu.FullName;Caption = $lu.Description -replace ('[^\\x09\\x0A\\x0D\\x20-\\x7F]', '');Status =  $lu.Enabled;LocalAccount = $lu.PrincipalSource;PasswordExpires = $lu.PasswordExpires;Disabled = $lu.AccountExpires;LockOut = $lu.LockedOut;PasswordChangeable = $lu.Enabled;PasswordRequired = $lu.PasswordRequired;});$luo | Select-Object -Property @('name', 'FullName', 'Caption', 'Status', 'LocalAccount', 'PasswordExpires', 'AccountType', 'Disabled', 'LockOut', 'PasswordChangeable', 'PasswordRequired')}");
                     }
 
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Acr.UserDialogs;
-using quarovik.Bootstrap;
 using quarovik.Helpers;
 using quarovik.Models;
-using quarovik.Resources;
 using quarovik.Services;
 
 namespace quarovik.ViewModels
@@ -140,6 +138,60 @@ namespace quarovik.ViewModels
             {
                 _evntNormal = value;
             }
+        }
+
+
+        /// <summary>
+        /// The filter's start and end, kept in AppSettings as startDateElog and endDateElog.
+        /// </summary>
+        public DateTime startDate
+        {
+            get { return DateTime.Parse(startDateElog); }
+            set { startDateElog = value.ToString("s"); }
+        }
+
+        public DateTime endDate
+        {
+            get { return DateTime.Parse(endDateElog); }
+            set { endDateElog = value.ToString("s"); }
+        }
+
+        // The filter's choices, kept while the app runs like filterElog, which each change rewrites.
+        static bool _evntTypeInfo, _evntTypeCrit, _evntTypeErr, _evntTypeWarn, _evntTypeVerb, _evntTypeAuditSuccess, _evntTypeAuditFailure;
+        static string _evntIdString, _evntMsgString;
+        public bool evntTypeInfo { get { return _evntTypeInfo; } set { _evntTypeInfo = value; SetFilter(); } }
+        public bool evntTypeCrit { get { return _evntTypeCrit; } set { _evntTypeCrit = value; SetFilter(); } }
+        public bool evntTypeErr { get { return _evntTypeErr; } set { _evntTypeErr = value; SetFilter(); } }
+        public bool evntTypeWarn { get { return _evntTypeWarn; } set { _evntTypeWarn = value; SetFilter(); } }
+        public bool evntTypeVerb { get { return _evntTypeVerb; } set { _evntTypeVerb = value; SetFilter(); } }
+        public bool evntTypeAuditSuccess { get { return _evntTypeAuditSuccess; } set { _evntTypeAuditSuccess = value; SetFilter(); } }
+        public bool evntTypeAuditFailure { get { return _evntTypeAuditFailure; } set { _evntTypeAuditFailure = value; SetFilter(); } }
+        public string evntIdString { get { return _evntIdString; } set { _evntIdString = value; SetFilter(); } }
+        public string evntMsgString { get { return _evntMsgString; } set { _evntMsgString = value; SetFilter(); } }
+
+        /// <summary>
+        /// Writes the chosen levels, event id and message as one condition on the entry (any chosen
+        /// level, and the id, and the message part); empty when nothing is chosen.
+        /// </summary>
+        void SetFilter()
+        {
+            List<String> levels = new List<String>();
+            if (evntTypeCrit) levels.Add("$_.Level -eq 'Critical'");
+            if (evntTypeErr) levels.Add("$_.Level -eq 'Error'");
+            if (evntTypeWarn) levels.Add("$_.Level -eq 'Warning'");
+            if (evntTypeVerb) levels.Add("$_.Level -eq 'Verbose'");
+            if (evntTypeInfo) levels.Add("$_.Level -eq 'Information'");
+            if (evntTypeAuditSuccess) levels.Add("$_.Level -eq 'Audit Success'");
+            if (evntTypeAuditFailure) levels.Add("$_.Level -eq 'Audit Failure'");
+
+            List<String> filter = new List<String>();
+            if (levels.Count > 0)
+                filter.Add("(" + String.Join(" -or ", levels) + ")");
+            if (!String.IsNullOrEmpty(evntIdString))
+                filter.Add("$_.Id -eq '" + evntIdString.Replace("'", "''") + "'");
+            if (!String.IsNullOrEmpty(evntMsgString))
+                filter.Add("$_.Message -like '*" + evntMsgString.Replace("'", "''") + "*'");
+            filterElog = String.Join(" -and ", filter);
         }
 
 

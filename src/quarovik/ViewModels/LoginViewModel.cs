@@ -555,7 +555,7 @@ namespace quarovik.ViewModels
 
             catch (Exception ex)
             {
-                if (ex.Message == @"Authentication failed.")
+                if (ex.Message == @"Permission denied (password).")
                 {
                     await Application.Current.MainPage.DisplayAlert("Error", $@"Authentication failed, please check your connection information", "Ok");
                 }

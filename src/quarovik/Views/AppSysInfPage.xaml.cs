@@ -43,7 +43,7 @@ namespace quarovik.Views
                 return;
             }
             AppSysInfModel p = ((AppSysInfModel)(e.SelectedItem));
-            Application.Current.MainPage.Navigation.PushAsync(new AppSysInfDetailPage(p));
+            Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new AppSysInfDetailPage(p));
         }
     }
 }

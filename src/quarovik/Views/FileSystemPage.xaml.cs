@@ -35,7 +35,7 @@ namespace quarovik.Views
 			backpath = _drivename;
 			base.BindingContext = bindingContext;
 			NavigationPage.SetBackButtonTitle(this, global::quarovik.Languages.Localize.Back);
-			bindingContext.Open(backpath);
+			bindingContext.getFilesystems(backpath);
 			Listview.ItemsSource = bindingContext.Filesystems;
 			nowdrivename = _drivename;
 			mainpath = nowdrivename;
@@ -146,10 +146,10 @@ namespace quarovik.Views
 					{
 						try
 						{
-							// Removes every backslash and joins the name with no separator, so
-							// "\C\\Users\" plus "a.txt" gives "CUsersa.txt". Any doubled single
+							// Joins the name with one backslash and folds doubled backslashes, so
+							// "C\Users\" plus "a.txt" gives "C\Users\a.txt". Any doubled single
 							// quote becomes one quote before quoting.
-							string filepath = mainpath.Replace("''", "'").Replace("\\", "") + dir.Name.Trim();
+							string filepath = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
 							App.sshconnection.RunCommand("fs " + App.loginViewModel.Target + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text));
 							ToastConfig toastConfig = new ToastConfig(global::quarovik.Languages.Localize.Deleted);
 							toastConfig.Duration = TimeSpan.FromSeconds(5.0);
@@ -166,7 +166,7 @@ namespace quarovik.Views
 				// Deletion needs a second explicit yes. Cancelling leaves the entry untouched.
 				if (await DisplayAlert(global::quarovik.Languages.Localize.Delete, Localize.sureToDelete, global::quarovik.Languages.Localize.Yes, global::quarovik.Languages.Localize.No))
 				{
-					string path = mainpath.Replace("''", "'").Replace("\\", "") + dir.Name.Trim();
+					string path = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
 					App.sshconnection.RunCommand("fs " + App.loginViewModel.Target + " delete " + QuoteArgument(path));
 					ToastConfig toastConfig = new ToastConfig(global::quarovik.Languages.Localize.Deleted);
 					toastConfig.Duration = TimeSpan.FromSeconds(5.0);
@@ -180,7 +180,7 @@ namespace quarovik.Views
 				{
 					try
 					{
-						string filepath = mainpath.Replace("''", "'").Replace("\\", "") + dir.Name.Trim();
+						string filepath = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
 						App.sshconnection.RunCommand("fs " + App.loginViewModel.Target + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text));
 						ToastConfig toastConfig = new ToastConfig(global::quarovik.Languages.Localize.Deleted);
 						toastConfig.Duration = TimeSpan.FromSeconds(5.0);

@@ -9,9 +9,7 @@ namespace quarovik.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TargetPage : ContentPage
     {
-        // One store for the app's run: its storage key is a hidden string that SecureStorage refuses,
-        // so SaveTargets/LoadTargets keep nothing and the list lasts only while the app runs.
-        static TargetStore store = new TargetStore();
+        TargetStore store = ((App)Application.Current).targets;
 
         public TargetPage()
         {

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using App.Jobs;
+using Renci.SshNet;
+using Xamarin.Forms;
+
+namespace DiskUsage2
+{
+	/// <summary>
+	/// Traces the route from the target to a host through the SSH connection; one row a hop.
+	/// </summary>
+	class DiskUsageViewModel : INotifyPropertyChanged
+	{
+		public event PropertyChangedEventHandler PropertyChanged = delegate { };
+
+		List<JobStatus> filesystems;
+		public List<JobStatus> Filesystems {
+			get { return filesystems; }
+			set {
+				filesystems = value;
+				PropertyChanged (this, new PropertyChangedEventArgs ("Filesystems"));
+			}
+		}
+
+		public void LoadFilesystems (string host)
+		{
+			string probe = "ssh " + quarovik.App.loginViewModel.Target + " tracert -d '" + host.Replace("'", "'\\''") + "'";
+			SshCommand cmd = RemoteCommands.CommandViewModel.RunProbe(probe);
+			if (cmd == null) {
+				Application.Current.MainPage.DisplayAlert("Error!", "Seems Connection Unstable or Management tasks not supported.", "OK");
+				return;
+			}
+
+			// Two header lines (the route's target, a blank line), then one line a hop.
+			string[] lines = cmd.Result.Trim('\r', '\n').Split('\n');
+			List<JobStatus> hops = new List<JobStatus>();
+			for (int i = 2; i < lines.Length; i++) {
+				if (lines[i].Trim() != "") {
+					JobStatus hop = new JobStatus();
+					hop.Status = lines[i].Trim();
+					hops.Add(hop);
+				}
+			}
+			Filesystems = hops;
+		}
+	}
+}
