@@ -9,7 +9,8 @@
 //
 // Commands: tap X | type X text | check X | pick X choice | search X text | date X yyyy-MM-dd |
 // time X HH:mm | back | menu | answer text | sleep | resume | quit. X names an element of the screen
-// by its number, its x:Name or its text (quote it when it has spaces: type "Enter the server" 127.0.0.1).
+// by its number, its x:Name or its text on the screen as it is then (quote a name with spaces:
+// type "Enter the server" 127.0.0.1).
 // A pending alert, action sheet or prompt is shown under the page until `answer` (a button's text, or
 // the prompt's text) resolves it. Each command waits until the app settles: its UI queue idle, no async
 // handler or loading dialog left (an open dialog waits for the user), at most SettleTimeout.
@@ -130,7 +131,12 @@ namespace PhoneHost
                 return "";
             }
 
-            var action = ui.Invoke(() => Command(verb, rest));
+            // The command names what is on the screen now, which timers or other threads may have changed.
+            var action = ui.Invoke(() =>
+            {
+                Draw();
+                return Command(verb, rest);
+            });
             if (action != null)
             {
                 ui.Post(action);

@@ -19,7 +19,12 @@ namespace PhoneHost
         public Action Tap;
         public string Value;
 
-        public bool Enabled => !(Element is VisualElement ve) || ve.IsEnabled;
+        public bool Enabled => Element switch
+        {
+            VisualElement visual => visual.IsEnabled,
+            MenuItem menuItem => menuItem.IsEnabled,
+            _ => true,
+        };
 
         public string Line => $"[{Number}] {Kind}{(Name != null ? " #" + Name : "")}: {Value ?? string.Join(" | ", Texts)}{(Tap != null && Kind == "label" ? " (tap)" : "")}{(Enabled ? "" : " (disabled)")}";
 
@@ -73,6 +78,7 @@ namespace PhoneHost
             {
                 names.TryGetValue(element, out item.Name);
             }
+
             Items.Add(item);
             var indent = row != null ? "    " : "";
             lines.Add(() => indent + item.Line);

@@ -1,35 +1,90 @@
 using Xunit;
-using Xunit.Abstractions;
 
 namespace quarovik.Tests
 {
+    // The target's drives and files: DrivePage, FileSystemPage and its file options.
     [Collection("App")]
     public class DriveTests : AppTest
     {
-        readonly ITestOutputHelper output;
-        public DriveTests(GatewayFixture gateway, ITestOutputHelper output) : base(gateway) { this.output = output; }
+        public DriveTests(GatewayFixture gateway) : base(gateway) { }
+
+        // Logs in to the target, lists its drives and opens drive C.
+        private string OpenDriveC(string target = "SRV-WEB01")
+        {
+            LoginAndChoose(target);
+            Open("List drives");
+            return Phone.Do("tap C");
+        }
 
         [Fact]
-        public void Explore()
+        public void ListsDrives()
         {
-            output.WriteLine(LoginAndChoose("SRV-WEB01"));
-            output.WriteLine(Phone.Screen);
-            output.WriteLine(Open("List drives"));
-            output.WriteLine(Phone.Do("tap C"));
-            output.WriteLine(Phone.Do("tap Users"));
-            output.WriteLine(Phone.Do("tap Public"));
-            output.WriteLine(Phone.Do("back"));
-            output.WriteLine(Phone.Do("back"));
-            output.WriteLine(Phone.Do("tap 8"));
-            output.WriteLine(Phone.Do("answer Delete"));
-            output.WriteLine(Phone.Do("answer Yes"));
-            output.WriteLine(Phone.Do("tap 10"));
-            output.WriteLine(Phone.Do("answer Rename"));
-            output.WriteLine(Phone.Do("answer new.log"));
-            output.WriteLine(Phone.Do("back"));
-            output.WriteLine(Phone.Do("tap C"));
-            output.WriteLine(string.Join("\n", Phone.Lines));
-            output.WriteLine(GatewayLog);
+            LoginAndChoose("SRV-WEB01");
+            var screen = Open("List drives");
+            Assert.Contains("row: C | NTFS | 8A3F-11C2 | Used 62G | Free 38G | Local Fixed Disk", screen);
+            Assert.Contains("row: D | NTFS | 5C21-90AA | Used 90G | Free 410G | Data", screen);
+        }
+
+        [Fact]
+        public void BrowsesFolderAndSubfolder()
+        {
+            Assert.Contains("row: notes.txt | 1.2K", OpenDriveC());
+            Assert.Contains("row: Public | 0", Phone.Do("tap Users"));
+            Assert.Contains("row: readme.txt | 2.0K", Phone.Do("tap Public"));
+            Phone.Do("back");
+            Assert.Contains("row: Users | 0", Phone.Do("back"));
+        }
+
+        [Fact]
+        public void DeleteRemovesFile()
+        {
+            OpenDriveC();
+            Phone.Do("tap 6"); // notes.txt's options
+            Phone.Do("answer Delete");
+            Phone.Do("answer Yes");
+            Assert.Contains("toast: Done", Phone.Lines);
+            Phone.Do("back");
+            Assert.DoesNotContain("notes.txt", Phone.Do("tap C"));
+        }
+
+        [Fact]
+        public void RenameRenamesFileInSubfolder()
+        {
+            OpenDriveC();
+            Phone.Do("tap Users");
+            Phone.Do("tap Public");
+            Phone.Do("tap 4"); // readme.txt's options
+            Phone.Do("answer Rename");
+            Phone.Do("answer guide.txt");
+            Assert.Contains("toast: Done", Phone.Lines);
+            Phone.Do("back");
+            Assert.Contains("row: guide.txt | 2.0K", Phone.Do("tap Public"));
+        }
+
+        [Fact]
+        public void FolderCannotBeDeleted()
+        {
+            OpenDriveC();
+            Phone.Do("tap 4"); // Users' options
+            Assert.Contains("alert \"Device\": A folder cannot be deleted.", Phone.Do("answer Delete"));
+        }
+
+        [Fact]
+        public void WmiTargetListsFilesButRefusesChanges()
+        {
+            Assert.Contains("row: boot.ini | 211", OpenDriveC("SRV-LEGACY02"));
+            Phone.Do("tap 4");
+            Assert.Contains("alert \"Device\": This operation is not possible on this target.", Phone.Do("answer Delete"));
+        }
+
+        [Fact]
+        public void DemoVersionRefusesChanges()
+        {
+            OpenDriveC();
+            // The login marks a host ending in "e" as the demo; no such host reaches the gateway here.
+            App.demoVersion = true;
+            Phone.Do("tap 6");
+            Assert.Contains("alert \"Info\": This is not possible in the demo version.", Phone.Do("answer Delete"));
         }
     }
 }

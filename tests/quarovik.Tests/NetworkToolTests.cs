@@ -1,52 +1,79 @@
 using Xunit;
-using Xunit.Abstractions;
 
 namespace quarovik.Tests
 {
+    // The network tools of NetworkToolListPage: ping, TCP port test, tracert and netstat on the target.
     [Collection("App")]
     public class NetworkToolTests : AppTest
     {
-        readonly ITestOutputHelper output;
-        public NetworkToolTests(GatewayFixture gateway, ITestOutputHelper output) : base(gateway) { this.output = output; }
+        public NetworkToolTests(GatewayFixture gateway) : base(gateway) { }
 
-        [Fact]
-        public void Explore()
+        // Logs in to the target, opens the network tools, types the host (and port) and taps the tool.
+        private string Run(string tool, string host, string port = "", string target = "SRV-WEB01")
         {
-            LoginAndChoose("SRV-WEB01");
-            output.WriteLine(Open("Network tools"));
-            output.WriteLine(Phone.Do("tap Ping"));
-            output.WriteLine(Phone.Do("answer OK"));
-            output.WriteLine(Phone.Do("type ipaddress 10.0.0.20"));
-            output.WriteLine(Phone.Do("tap Ping"));
-            output.WriteLine(Phone.Do("back"));
-            output.WriteLine(Phone.Do("type port 1433"));
-            output.WriteLine(Phone.Do("tap TCP port test"));
-            output.WriteLine(Phone.Do("back"));
-            output.WriteLine(Phone.Do("tap Tracert"));
-            output.WriteLine(Phone.Do("back"));
-            output.WriteLine(Phone.Do("tap Netstat"));
-            output.WriteLine(string.Join("\n", Phone.Lines));
-            output.WriteLine(GatewayLog);
+            LoginAndChoose(target);
+            Open("Network tools");
+            Phone.Do("type ipaddress " + host);
+            Phone.Do("type port " + port);
+            return Phone.Do("tap " + tool);
         }
 
         [Fact]
-        public void Explore2()
+        public void PingShowsReplies()
+        {
+            Assert.Contains("Reply from 10.0.0.20: bytes=32 time=2ms", Run("Ping", "10.0.0.20"));
+        }
+
+        [Fact]
+        public void PingOfSilentHostTimesOut()
+        {
+            Assert.Contains("label: Request timed out.", Run("Ping", "10.9.9.9"));
+        }
+
+        [Fact]
+        public void PortTestShowsOpenPort()
+        {
+            Assert.Contains("label: 10.0.0.20:1433 is open", Run("TCP port test", "10.0.0.20", "1433"));
+        }
+
+        [Fact]
+        public void PortTestShowsClosedPort()
+        {
+            Assert.Contains("label: 10.0.0.20:80 is closed", Run("TCP port test", "10.0.0.20", "80"));
+        }
+
+        [Fact]
+        public void TracertShowsHops()
+        {
+            var screen = Run("Tracert", "10.0.0.20");
+            Assert.Contains("row: 1    <1 ms    <1 ms    <1 ms  10.0.0.1", screen);
+            Assert.Contains("row: 2    <1 ms    <1 ms    <1 ms  10.0.0.20", screen);
+        }
+
+        [Fact]
+        public void NetstatListsConnections()
         {
             LoginAndChoose("2222");
-            output.WriteLine(Open("Network tools"));
-            output.WriteLine(Phone.Do("tap Netstat"));
-            Phone.Quit();
-            Restart();
-            LoginAndChoose("SRV-LEGACY02");
-            output.WriteLine(Open("Network tools"));
-            output.WriteLine(Phone.Do("type ipaddress 10.0.0.20"));
-            output.WriteLine(Phone.Do("tap Ping"));
-            output.WriteLine(Phone.Do("answer OK"));
-            output.WriteLine(Phone.Do("tap Tracert"));
-            output.WriteLine(Phone.Do("back"));
-            output.WriteLine(Phone.Do("tap Netstat"));
-            output.WriteLine(string.Join("\n", Phone.Lines));
-            output.WriteLine(GatewayLog);
+            Open("Network tools");
+            var screen = Phone.Do("tap Netstat");
+            Assert.Contains("row: 0.0.0.0 | 2222 | 0.0.0.0 | 0 | Listen | Internet", screen);
+            Assert.Contains("row: 127.0.0.1 | 2222 | 127.0.0.1 | 50112 | Established | Datacenter", screen);
+        }
+
+        [Fact]
+        public void PortTestNeedsPort()
+        {
+            Assert.Contains("alert \"Note\": Input required.", Run("TCP port test", "10.0.0.20"));
+        }
+
+        [Fact]
+        public void WmiTargetRefusesPingAndNetstatButTraces()
+        {
+            Assert.Contains("alert \"Note\": This tool is not available for a WMI target.", Run("Ping", "10.0.0.1", target: "SRV-LEGACY02"));
+            Phone.Do("answer OK");
+            Assert.Contains("alert \"Note\": Netstat is not available for a WMI target.", Phone.Do("tap Netstat"));
+            Phone.Do("answer OK");
+            Assert.Contains("row: 1    <1 ms    <1 ms    <1 ms  10.0.0.1", Phone.Do("tap Tracert"));
         }
     }
 }

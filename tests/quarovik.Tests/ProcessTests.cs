@@ -22,10 +22,16 @@ namespace quarovik.Tests
         [Fact]
         public void Explore()
         {
-            output.WriteLine(LoginAndChoose("SRV-LEGACY02"));
-            Run("tap List services", "tap SQL Server (MSSQLSERVER)", "pick pkStartupType disabled", "tap Stop", "answer Yes", "answer OK", "back", "tap SQL Server (MSSQLSERVER)", "back", "menu", "tap List processes", "answer ", "tap PID", "tap CPU");
-            Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.Navigation.PushAsync(new quarovik.Views.ProcessDetailPage("1650")));
-            Run("tap Kill process", "answer Yes", "answer OK", "back", "menu", "tap Performance");
+            output.WriteLine(LoginAndChoose("SRV-WEB01"));
+            Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.Navigation.PushAsync(new quarovik.Views.ProcessDetailPage("4120")));
+            Run("sleep", "tap Kill process", "answer Yes", "answer OK");
+            Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.Navigation.PushAsync(new quarovik.Views.ProcessDetailPage("4120")));
+            Run("sleep", "answer OK", "back");
+            var vm = new quarovik.ViewModels.PerfmonViewModel();
+            var read = new System.Threading.Tasks.TaskCompletionSource<bool>();
+            Device.BeginInvokeOnMainThread(() => read.SetResult(vm.GetPerfmon()));
+            output.WriteLine(read.Task.Result + " " + Newtonsoft.Json.JsonConvert.SerializeObject(vm.Perfmodels));
+            try { Run("menu", "tap Performance"); } catch (System.Exception e) { output.WriteLine(e.ToString()); }
             output.WriteLine(string.Join("\n", Phone.Lines));
             output.WriteLine(GatewayLog);
         }

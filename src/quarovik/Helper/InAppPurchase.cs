@@ -63,12 +63,9 @@ namespace quarovik.Helper
                 if (purchase != null && purchase.State == PurchaseState.Purchased)
                     await CheckPurchase();
             }
-            catch (InAppBillingPurchaseException purchaseEx)
-            {
-                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.Error, purchaseEx.Message, AppResources.OK);
-            }
             catch (Exception ex)
             {
+                // The store refused the purchase (InAppBillingPurchaseException) or could not be asked.
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.Error, ex.Message, AppResources.OK);
             }
             finally

@@ -32,11 +32,11 @@ namespace Gateway.Commands
 
             // The newest event first, as Get-WinEvent lists them.
             var events = (JArray)target["rebootEvents"];
-            events.Insert(0, new JObject { ["time"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss"), ["id"] = 1074, ["message"] = m.Groups[2].Value });
+            events.Insert(0, new JObject { ["time"] = DateTime.Now, ["id"] = 1074, ["message"] = m.Groups[2].Value });
             var output = "TimeCreated Id Message\r\n----------- -- -------\r\n";
             foreach (var e in events)
             {
-                output += $"{e["time"]} {e["id"]} {e["message"]}\r\n";
+                output += $"{(DateTime)e["time"]:s} {e["id"]} {e["message"]}\r\n";
             }
             return new Reply(output);
         }

@@ -139,7 +139,7 @@ namespace Gateway.Commands
                 ("DNSDomain", wmi ? a["dnsDomain"] : "802.3"), ("Caption", a["caption"]),
                 ("DHCPLeaseExpires", wmi ? a["dhcpLeaseExpires"] : a["driverDate"]), ("DHCPLeaseObtained", wmi ? a["dhcpLeaseObtained"] : a["driverDate"]),
                 ("Description", a["description"]),
-                ("DNSDomainSuffixSearchOrder", wmi ? a["dnsSuffixes"] : string.Join(" ", a["dnsSuffixes"].Select(s => $"{s};"))),
+                ("DNSDomainSuffixSearchOrder", wmi ? a["dnsSuffixes"] : string.Join(" ", a["dnsSuffixes"])),
                 ("DNSServerSearchOrder", wmi ? a["dnsServers"] : string.Concat(a["dnsServers"])),
             };
         }
