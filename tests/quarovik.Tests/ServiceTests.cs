@@ -1,27 +1,84 @@
 using Xunit;
-using Xunit.Abstractions;
-using Xamarin.Forms;
 
 namespace quarovik.Tests
 {
     [Collection("App")]
     public class ServiceTests : AppTest
     {
-        readonly ITestOutputHelper output;
-        public ServiceTests(GatewayFixture gateway, ITestOutputHelper output) : base(gateway) { this.output = output; }
+        public ServiceTests(GatewayFixture gateway) : base(gateway) { }
+
+        private string OpenService(string target, string displayName)
+        {
+            LoginAndChoose(target);
+            Open("List services");
+            return Phone.Do("tap " + displayName);
+        }
 
         [Fact]
-        public void Explore()
+        public void ListsSearchesAndPutsWarningsFirst()
         {
-            var s = LoginAndChoose("SRV-WEB01");
-            output.WriteLine(s);
-            foreach (var c in new[] { "tap List services", "search ServiceSearchBar print", "search ServiceSearchBar ", "tap Sort Run", "tap Warnings", "tap SortButton", "tap SortButton", "tap World Wide Web Publishing Service", "pick pkStartupType manual", "tap Stop", "answer Yes", "answer OK", "back", "tap World Wide Web Publishing Service", "tap Start", "answer Yes", "answer OK" })
-            {
-                output.WriteLine("> " + c);
-                output.WriteLine(Phone.Do(c));
-            }
-            output.WriteLine(string.Join("\n", Phone.Lines));
-            output.WriteLine(GatewayLog);
+            LoginAndChoose("SRV-WEB01");
+            var screen = Open("List services");
+            Assert.Contains("toolbar: (3", screen);
+            Assert.Matches(@"row: Print Spooler\s+\[8\] image: warning.png\s+\[9\] row: Windows Update", screen);
+
+            screen = Phone.Do("search ServiceSearchBar PRINT ");
+            Assert.Contains("toolbar: (1", screen);
+            Assert.DoesNotContain("Windows Update", screen);
+
+            screen = Phone.Do("search ServiceSearchBar ");
+            Assert.Contains("toolbar: (3", screen);
+
+            screen = Phone.Do("tap Warnings");
+            Assert.Contains("[6] row: Print Spooler", screen);
+        }
+
+        [Fact]
+        public void ShowsAServiceAndOffersStopWhenItRuns()
+        {
+            var screen = OpenService("SRV-WEB01", "World Wide Web Publishing Service");
+            Assert.Contains("row: STATE | Running", screen);
+            Assert.Contains(@"row: BINARY_PATH_NAME | C:\Windows\system32\svchost.exe -k iissvcs", screen);
+            Assert.Contains("button #btnStop: Stop", screen);
+            Assert.DoesNotContain("btnStart", screen);
+        }
+
+        [Fact]
+        public void StopThenStartChangesTheState()
+        {
+            OpenService("SRV-WEB01", "World Wide Web Publishing Service");
+            Phone.Do("tap Stop");
+            Assert.Contains("alert \"Alert\": Done Successfully!!!", Phone.Do("answer Yes"));
+            Phone.Do("answer OK");
+            Phone.Do("back");
+            var screen = Phone.Do("tap World Wide Web Publishing Service");
+            Assert.Contains("row: STATE | Stopped", screen);
+
+            Phone.Do("tap Start");
+            Assert.Contains("alert \"Alert!\": Done Successfully!!!", Phone.Do("answer Yes"));
+            Phone.Do("answer OK");
+            Phone.Do("back");
+            Assert.Contains("row: STATE | Running", Phone.Do("tap World Wide Web Publishing Service"));
+        }
+
+        [Fact]
+        public void ChangesTheStartupTypeInTheWmiForm()
+        {
+            OpenService("SRV-LEGACY02", "SQL Server (MSSQLSERVER)");
+            Phone.Do("pick pkStartupType manual");
+            Assert.Contains("exec: sc.exe config SRV-LEGACY02 binpath= MSSQLSERVER start= manual", GatewayLog);
+            Phone.Do("back");
+            Assert.Contains("row: START_TYPE | Manual", Phone.Do("tap SQL Server (MSSQLSERVER)"));
+        }
+
+        [Fact]
+        public void TheDemoVersionRefusesToStopAService()
+        {
+            OpenService("SRV-WEB01", "World Wide Web Publishing Service");
+            App.demoVersion = true;
+            Assert.Contains("alert \"Demo Version\": Buy full version to continue!", Phone.Do("tap Stop"));
+            Phone.Do("answer OK");
+            Assert.Equal("Running", (string)Fleet.Target("SRV-WEB01")["services"][0]["status"]);
         }
     }
 }
