@@ -15,7 +15,7 @@ namespace quarovik.Views
             Title = App.loginViewModel.Target;
             NavigationPage.SetBackButtonTitle(this, "返回");
             
-            // Each row binds Name (grey caption) and Value from the template; list items need both
+            // Each row binds Key (grey caption) and Value from the template; list items need both
             // properties or rows show blank.
             lv.ItemsSource = infModel.theModelList;
         }

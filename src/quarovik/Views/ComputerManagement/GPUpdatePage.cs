@@ -13,7 +13,7 @@ namespace quarovik.Views.ComputerManagement
 			InitializeComponent();
 			Title = App.loginViewModel.Target;
 			gpupdate = new MonitorViewModel();
-			// The refresh is started without awaiting, so the page may first show an empty Result
+			// The refresh is started without awaiting, so the page may first show an empty GPUOutput
 			// that fills in when the binding updates.
 			gpupdate.RefreshAsync();
 			BindingContext = gpupdate;
