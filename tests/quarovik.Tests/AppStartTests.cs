@@ -30,5 +30,19 @@ namespace quarovik.Tests
             Assert.Contains("== LoginPage", screen);
             Assert.Contains("Your session has ended. Please sign in again.", screen);
         }
+
+        [Fact]
+        public void ResumeAfterTheConnectionDroppedLogsInAgain()
+        {
+            LoginAndChoose("SRV-WEB01");
+            var dropped = quarovik.App.sshconnection;
+            dropped.Disconnect();
+
+            Phone.Do("sleep");
+            Phone.Do("resume");
+
+            Assert.NotSame(dropped, quarovik.App.sshconnection);
+            Assert.True(quarovik.App.IsUserLoggedIn());
+        }
     }
 }
