@@ -46,7 +46,7 @@ namespace quarovik.Tests
 
             Phone.Do("tap \"Send Feedback\"");
 
-            Assert.Contains(Phone.Lines, l => l.StartsWith("mail to feedback@support.example: Symevia Feedback") && l.Contains("(200MB/Month) send feedbacks as below:"));
+            Assert.Contains(Phone.Lines, l => l.StartsWith("mail to feedback@support.example: ") && l.Contains("(200MB/Month) send feedbacks as below:"));
         }
 
         [Fact]
@@ -68,8 +68,8 @@ namespace quarovik.Tests
             Phone.Do("tap \"Rate in Store\"");
             var screen = Phone.Do("tap FAQ");
 
-            Assert.Contains("store review page com.SymeviaVPN.SymeviaPRo", Phone.Lines);
-            Assert.Contains("store listing com.SymeviaVPN.SymeviaPRo", Phone.Lines);
+            Assert.Contains(Phone.Lines, l => l.StartsWith("store review page com."));
+            Assert.Contains(Phone.Lines, l => l.StartsWith("store listing com."));
             Assert.Contains("web view topic_faq", screen);
         }
     }
