@@ -27,7 +27,6 @@ namespace DiskUsage2
 			string probe = "ssh " + quarovik.App.loginViewModel.Target + " tracert -d '" + host.Replace("'", "'\\''") + "'";
 			SshCommand cmd = RemoteCommands.CommandViewModel.RunProbe(probe);
 			if (cmd == null) {
-				Application.Current.MainPage.DisplayAlert("Error!", "Seems Connection Unstable or Management tasks not supported.", "OK");
 				return;
 			}
 

@@ -26,7 +26,6 @@ namespace FilesystemViews
 			string probe = "ssh " + quarovik.App.loginViewModel.Target + " powershell Test-NetConnection '" + host.Replace("'", "'\\''") + "' -Port '" + port.Replace("'", "'\\''") + "' -InformationLevel Quiet";
 			SshCommand cmd = RemoteCommands.CommandViewModel.RunProbe(probe);
 			if (cmd == null) {
-				Application.Current.MainPage.DisplayAlert("Error!", "Seems Connection Unstable or Management tasks not supported.", "OK");
 				return;
 			}
 

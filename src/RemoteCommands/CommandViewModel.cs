@@ -26,16 +26,20 @@ namespace RemoteCommands
 		}
 
 		/// <summary>
-		/// Runs a probe on the target in the form the login chose; null when it failed.
+		/// Runs a probe on the target in the form the login chose; when it failed, tells the user
+		/// and answers null.
 		/// </summary>
 		internal static SshCommand RunProbe (string probe)
 		{
 			try {
 				SshCommand cmd = quarovik.App.sshconnection.RunCommand(quarovik.App.loginViewModel.isWMI ? "cmd.exe /C " + probe : probe);
-				return cmd.ExitStatus == 0 ? cmd : null;
+				if (cmd.ExitStatus == 0) {
+					return cmd;
+				}
 			} catch(Exception) {
-				return null;
 			}
+			Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.DisplayAlert("Error!", "Seems Connection Unstable or Management tasks not supported.", "OK"));
+			return null;
 		}
 
 		public async Task ProbeAddressAsync (string address)
@@ -43,7 +47,6 @@ namespace RemoteCommands
 			string probe = "ssh " + quarovik.App.loginViewModel.Target + " powershell Test-Connection '" + address.Replace("'", "'\\''") + "' -ErrorAction SilentlyContinue";
 			SshCommand cmd = await Task.Run(() => RunProbe(probe));
 			if (cmd == null) {
-				Application.Current.MainPage.DisplayAlert("Error!", "Seems Connection Unstable or Management tasks not supported.", "OK");
 				return;
 			}
 

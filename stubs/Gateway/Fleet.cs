@@ -20,6 +20,13 @@ namespace Gateway
         // The target named so (case does not matter), or null.
         public JObject Target(string name) =>
             Targets.FirstOrDefault(t => string.Equals((string)t["name"], name?.Trim(), StringComparison.OrdinalIgnoreCase));
+
+        // The target named so when it answers the command form ("wmi" or "winrm"), else null.
+        public JObject Target(string name, string form)
+        {
+            var target = Target(name);
+            return target != null && (bool)target[form] ? target : null;
+        }
     }
 
     // What the gateway answers to one exec request.
@@ -33,6 +40,9 @@ namespace Gateway
 
         public string Output { get; }
         public int ExitStatus { get; }
+
+        // The answer for a target that is unknown or does not answer the command's form.
+        public static Reply Refused(string target) => new Reply($"Connecting to remote server {target} failed.\r\n", 1);
     }
 
     // One group of command forms (one screen's); every class implementing it is asked in turn.

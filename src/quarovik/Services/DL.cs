@@ -93,7 +93,7 @@ namespace quarovik.Services
             return elogs.Count == 0 ? "" : elogs[0].Message;
         }
 
-        static string EscapeSingleQuotes(string value)
+        internal static string EscapeSingleQuotes(string value)
         {
             return value?.Replace("'", "''");
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Renci.SshNet;
 using quarovik.Models;
+using quarovik.Services;
 
 namespace quarovik.ViewModels
 {
@@ -36,11 +37,11 @@ namespace quarovik.ViewModels
                 {
                     if (App.loginViewModel.isWMI)
                     {
-                        result = App.sshconnection.RunCommand("Get-WmiObject -Computer '" + EscapeSingleQuotes(App.loginViewModel.Target) + "' -Class Win32_NTEventlogFile | % { Write-Host \"LogName: $($_.LogfileName) | RecordCount: $([int]$_.NumberOfRecords) | MaxFileSize: $($_.MaxFileSize) | FileSize: $($_.FileSize)\" }");
+                        result = App.sshconnection.RunCommand("Get-WmiObject -Computer '" + DL.EscapeSingleQuotes(App.loginViewModel.Target) + "' -Class Win32_NTEventlogFile | % { Write-Host \"LogName: $($_.LogfileName) | RecordCount: $([int]$_.NumberOfRecords) | MaxFileSize: $($_.MaxFileSize) | FileSize: $($_.FileSize)\" }");
                     }
                     else
                     {
-                        result = App.sshconnection.RunCommand("Get-WinEvent -ComputerName '" + EscapeSingleQuotes(App.loginViewModel.Target) + "' -ListLog * -ErrorAction SilentlyContinue | % { Write-Host \"LogName: $($_.LogName) | RecordCount: $([int]$_.RecordCount) | MaxFileSize: $($_.MaximumSizeInBytes) | FileSize: $($_.FileSize)\" }");
+                        result = App.sshconnection.RunCommand("Get-WinEvent -ComputerName '" + DL.EscapeSingleQuotes(App.loginViewModel.Target) + "' -ListLog * -ErrorAction SilentlyContinue | % { Write-Host \"LogName: $($_.LogName) | RecordCount: $([int]$_.RecordCount) | MaxFileSize: $($_.MaximumSizeInBytes) | FileSize: $($_.FileSize)\" }");
                     }
 
                     if (result.ExitStatus != 0)
@@ -77,11 +78,6 @@ namespace quarovik.ViewModels
             {
                 Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "An error has occured.", "OK");
             }
-        }
-
-        static string EscapeSingleQuotes(string value)
-        {
-            return value?.Replace("'", "''");
         }
     }
 }

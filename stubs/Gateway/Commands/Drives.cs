@@ -16,10 +16,10 @@ namespace Gateway.Commands
             var ls = Regex.Match(command, @"^df -mh '(.+)' \| awk 'NR>0''\{ print \$6 "","" \$2 "","" \$3 "","" \$4 "","" \$5 "","" \$1\}'$");
             if (m.Success || ls.Success)
             {
-                var target = Target(fleet, m.Success ? m : ls, m.Success ? "wmi" : "winrm");
+                var target = fleet.Target((m.Success ? m : ls).Groups[1].Value, m.Success ? "wmi" : "winrm");
                 if (target == null)
                 {
-                    return Refused(m.Success ? m : ls);
+                    return Reply.Refused((m.Success ? m : ls).Groups[1].Value);
                 }
                 var output = new StringBuilder("Name,FileSystem,FreeSpace,Used,VolumeSerialNumber,Description\r\n----\r\n");
                 foreach (var d in target["drives"])
@@ -33,13 +33,13 @@ namespace Gateway.Commands
             ls = Regex.Match(command, @"^ssh '(.+)' ""ls -lh '(.*)' \| awk 'NR>0\{print \$1 "" "" \$8 "" ""\$9\}'""$");
             if (m.Success || ls.Success)
             {
-                var target = Target(fleet, m.Success ? m : ls, m.Success ? "wmi" : "winrm");
+                var target = fleet.Target((m.Success ? m : ls).Groups[1].Value, m.Success ? "wmi" : "winrm");
                 // The ssh form's path is quoted for the shell, then escaped for the double quotes.
                 var path = m.Success ? m.Groups[2].Value : Regex.Replace(ls.Groups[2].Value, @"\\([\\$`""])", "$1").Replace("'\\''", "'").Replace('$', ':');
                 var folder = target == null ? null : Folder(target, path.Split('\\', '/').Where(p => p != "").ToList());
                 if (folder == null)
                 {
-                    return target == null ? Refused(m.Success ? m : ls) : new Reply($"ls: cannot access '{path}': No such file or directory\r\n", 2);
+                    return target == null ? Reply.Refused((m.Success ? m : ls).Groups[1].Value) : new Reply($"ls: cannot access '{path}': No such file or directory\r\n", 2);
                 }
                 var output = new StringBuilder("Mode Length Name\r\n---- ------ ----\r\n");
                 foreach (var f in folder)
@@ -72,15 +72,6 @@ namespace Gateway.Commands
             }
             return null;
         }
-
-        // The target named by the match's first group, when it answers the form; else null.
-        static JObject Target(Fleet fleet, Match m, string form)
-        {
-            var target = fleet.Target(m.Groups[1].Value);
-            return target != null && (bool)target[form] ? target : null;
-        }
-
-        static Reply Refused(Match m) => new Reply($"Connecting to remote server {m.Groups[1].Value} failed.\r\n", 1);
 
         // The entries of the folder at drive\name\name..., or null when there is none.
         static JArray Folder(JObject target, List<string> parts)

@@ -28,8 +28,8 @@ namespace Gateway.Commands
                 return null;
 
             bool wmi = command.StartsWith("Get-WmiObject");
-            JObject target = fleet.Target(Unquote(m.Groups["t"].Value));
-            if (target == null || !(bool)target[wmi ? "wmi" : "winrm"])
+            JObject target = fleet.Target(Unquote(m.Groups["t"].Value), wmi ? "wmi" : "winrm");
+            if (target == null)
                 return new Reply((wmi ? "Get-WmiObject" : "Get-WinEvent") + " : The RPC server is unavailable.\r\n", 1);
 
             var logs = (target["eventLogs"] ?? new JArray()).Cast<JObject>();

@@ -34,8 +34,8 @@ namespace Gateway.Commands
                 return null;
             }
             var host = m.Groups["host"].Value.Replace("'\\''", "'");
-            var t = fleet.Target(m.Groups["target"].Value);
-            if (t == null || !(bool)t[m.Groups["wmi"].Success ? "wmi" : "winrm"])
+            var t = fleet.Target(m.Groups["target"].Value, m.Groups["wmi"].Success ? "wmi" : "winrm");
+            if (t == null)
             {
                 return new Reply($"ssh: Could not resolve hostname {m.Groups["target"].Value}: Name or service not known\r\n", 255);
             }

@@ -25,10 +25,10 @@ namespace Gateway.Commands
                 if (m.Success)
                 {
                     var (name, id) = (m.Groups["t"].Value, m.Groups["id"].Value);
-                    var target = fleet.Target(name);
-                    if (target == null || !(bool)target[form])
+                    var target = fleet.Target(name, form);
+                    if (target == null)
                     {
-                        return new Reply($"Connecting to remote server {name} failed.\r\n", 1);
+                        return Reply.Refused(name);
                     }
                     var processes = (JArray)target["processes"];
                     var process = processes.Cast<JObject>().FirstOrDefault(p => (string)p["ID"] == id);

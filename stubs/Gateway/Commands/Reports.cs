@@ -24,10 +24,10 @@ namespace Gateway.Commands
                 return null;
             }
 
-            var target = fleet.Target(m.Groups[1].Value);
-            if (target == null || !(bool)target[form])
+            var target = fleet.Target(m.Groups[1].Value, form);
+            if (target == null)
             {
-                return new Reply($"Connecting to remote server {m.Groups[1].Value} failed.\r\n", 1);
+                return Reply.Refused(m.Groups[1].Value);
             }
 
             // The newest event first, as Get-WinEvent lists them.

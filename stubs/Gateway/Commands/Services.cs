@@ -35,10 +35,10 @@ namespace Gateway.Commands
                 var m = Regex.Match(command, pattern);
                 if (m.Success)
                 {
-                    var target = fleet.Target(m.Groups[1].Value);
-                    if (target == null || !(bool)target[form])
+                    var target = fleet.Target(m.Groups[1].Value, form);
+                    if (target == null)
                     {
-                        return new Reply($"Connecting to remote server {m.Groups[1].Value} failed.\r\n", 1);
+                        return Reply.Refused(m.Groups[1].Value);
                     }
                     return Answer(job, (JArray)target["services"], m);
                 }

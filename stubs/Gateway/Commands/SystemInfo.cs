@@ -47,7 +47,7 @@ namespace Gateway.Commands
                 var target = m.Groups["t"].Success ? fleet.Target(name) : fleet.Gateway;
                 if (target == null || (form != null && !(bool)target[form]))
                 {
-                    return new Reply($"Connecting to remote server {name} failed.\r\n", 1);
+                    return Reply.Refused(name);
                 }
                 var items = (target[job] as JArray ?? new JArray()).Cast<JObject>();
                 var wmi = form == "wmi";
