@@ -87,11 +87,11 @@ namespace ServiceManagement
                         SshCommand status = null;
                         if (App.loginViewModel.isWMI)
                         {
-                            status = App.sshconnection.RunCommand("wmic -U " + App.loginViewModel.Target + " " + ShellQuote("service where name='" + GetServiceName() + "' call StopService"));
+                            status = App.sshconnection.RunCommand("wmic -U " + ShellQuote(App.loginViewModel.Target) + " " + ShellQuote("service where name='" + GetServiceName() + "' call StopService"));
                         }
                         else
                         {
-                            status = App.sshconnection.RunCommand("net rpc -S " + App.loginViewModel.Target + " service " + ShellQuote(GetServiceName()) + " stop -N");
+                            status = App.sshconnection.RunCommand("net rpc -S " + ShellQuote(App.loginViewModel.Target) + " service " + ShellQuote(GetServiceName()) + " stop -N");
                         }
                         if (status.ExitStatus != 0)
                         {
@@ -129,22 +129,29 @@ namespace ServiceManagement
                 bool answer = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Change Service?", "Do you want to continue?", "Yes", "No");
                 if (answer)
                 {
-                    SshCommand status = null;
-                    if (App.loginViewModel.isWMI)
+                    try
                     {
-                        status = App.sshconnection.RunCommand("wmic -U " + App.loginViewModel.Target + " " + ShellQuote("service where name='" + GetServiceName() + "' call StartService"));
+                        SshCommand status = null;
+                        if (App.loginViewModel.isWMI)
+                        {
+                            status = App.sshconnection.RunCommand("wmic -U " + ShellQuote(App.loginViewModel.Target) + " " + ShellQuote("service where name='" + GetServiceName() + "' call StartService"));
+                        }
+                        else
+                        {
+                            status = App.sshconnection.RunCommand("net rpc -S " + ShellQuote(App.loginViewModel.Target) + " service " + ShellQuote(GetServiceName()) + " start -N");
+                        }
+                        if (status.ExitStatus != 0)
+                        {
+                            await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert!", status.Error, "OK");
+                        }
+                        else
+                        {
+                            await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert!", "Done Successfully!!!", "OK");
+                        }
                     }
-                    else
+                    catch (Exception e)
                     {
-                        status = App.sshconnection.RunCommand("net rpc -S " + App.loginViewModel.Target + " service " + ShellQuote(GetServiceName()) + " start -N");
-                    }
-                    if (status.ExitStatus != 0)
-                    {
-                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert!", status.Error, "OK");
-                    }
-                    else
-                    {
-                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Alert!", "Done Successfully!!!", "OK");
+                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Null!", "Something went wrong!", "Try Again");
                     }
                 }
 
@@ -165,16 +172,17 @@ namespace ServiceManagement
                 {
                     if (App.loginViewModel.isWMI)
                     {
-                        status = App.sshconnection.RunCommand("wmic -U " + App.loginViewModel.Target + " " + ShellQuote("sc qc " + GetServiceName().Trim()));
+                        status = App.sshconnection.RunCommand("wmic -U " + ShellQuote(App.loginViewModel.Target) + " " + ShellQuote("sc qc " + GetServiceName().Trim()));
                     }
                     else
                     {
-                        status = App.sshconnection.RunCommand("net rpc -S " + App.loginViewModel.Target + " service status " + afterfilterculture + " -N");
+                        status = App.sshconnection.RunCommand("net rpc -S " + ShellQuote(App.loginViewModel.Target) + " service status " + afterfilterculture + " -N");
                     }
                 }
                 catch (Exception eCommand)
                 {
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Null!", "Command failed", "Try Again");
+                    return;
                 }
 
                 foreach (var line in status.Result.Trim('\r', '\n').Split('\n'))
@@ -228,6 +236,7 @@ namespace ServiceManagement
                             {
                                 IsEnabled = false;
                             }
+                            SetServiceState(part[1].Trim());
                         }
                         else if (property.Trim().Equals("PID"))
                         {
@@ -236,7 +245,6 @@ namespace ServiceManagement
                                 Key = "PID",
                                 Value = part[1].Trim()
                             });
-                            SetServiceState(part[1].Trim());
                         }
                         else if (property.Trim().Equals("START_TYPE"))
                         {

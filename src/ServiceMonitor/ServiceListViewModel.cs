@@ -75,9 +75,8 @@ namespace ServiceMonitor
             set
             {
                 service = value;
-                // Reads the property, not the field, so assigning null throws before HasNoProcess
-                // is updated.
-                NoOfUserString = Services.Count.ToString();
+                // Null (no load has succeeded yet) counts as no services.
+                NoOfUserString = (service == null ? 0 : service.Count).ToString();
                 // True for both null and an empty list, so a search with no hits shows the same
                 // empty state as a failed load.
                 HasNoProcess = (service == null || service.Count == 0) ? true : false;
@@ -149,6 +148,7 @@ namespace ServiceMonitor
                 catch (Exception)
                 {
                     Application.Current.MainPage.DisplayAlert("Error", "Unable to retrieve services in target machine!", "Back");
+                    return;
                 }
                 //process result and fill into the lst
                 stopwatch.Stop();
@@ -171,10 +171,8 @@ namespace ServiceMonitor
                         // Columns are split on runs of two or more spaces, so single spaces inside
                         // a display name stay in one column.
                         var coumlns = Regex.Split(rawRow, @"\s{2,}");
-                        // Split never returns an empty array, so this check always passes; a row
-                        // with fewer than four columns throws IndexOutOfRangeException at the
-                        // indexing below and stops the whole load.
-                        if (coumlns.Length != 0)
+                        // A blank row or a row with fewer than four columns is skipped.
+                        if (coumlns.Length >= 4)
                         {
                             name = coumlns[1];
                             status = coumlns[0];
@@ -259,11 +257,14 @@ namespace ServiceMonitor
         }
         void Search(string key) 
         {
-            var term = key;
+            var term = key ?? string.Empty;
             var stp = term.ToLower();
             var sp = stp.Trim();
-            // Matches on display name only, ignoring case, with the term trimmed; a null key or a
-            // search before any load throws.
+            // Before any load there is nothing to search.
+            if (GetSearchResults() == null)
+                return;
+            // Matches on display name only, ignoring case, with the term trimmed; a null key
+            // matches every service.
             var searchItem = GetSearchResults().Where(process => process.DisplayName.ToLower().Contains(sp));
             Services = new ObservableCollection<ServiceModels.ServiceViewModel>(searchItem);
         }

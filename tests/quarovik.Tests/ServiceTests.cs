@@ -41,6 +41,44 @@ namespace quarovik.Tests
             Assert.Contains(@"row: BINARY_PATH_NAME | C:\Windows\system32\svchost.exe -k iissvcs", screen);
             Assert.Contains("button #btnStop: Stop", screen);
             Assert.DoesNotContain("btnStart", screen);
+            Assert.Contains("exec: net rpc -S 'SRV-WEB01' service status 'W3SVC' -N", GatewayLog);
+        }
+
+        [Fact]
+        public void ListsTheServicesWhenARowHasNoDisplayName()
+        {
+            Fleet.Target("SRV-WEB01")["services"][2]["displayName"] = "";
+            LoginAndChoose("SRV-WEB01");
+            var screen = Open("List services");
+            Assert.DoesNotContain("alert", screen);
+            Assert.Contains("row: Print Spooler", screen);
+        }
+
+        [Fact]
+        public void AFailedListShowsOneAlert()
+        {
+            LoginAndChoose("SRV WEB01");
+            Assert.Contains("alert \"Error\": Unable to retrieve services in target machine!", Open("List services"));
+            Assert.DoesNotContain("alert", Phone.Do("answer Back"));
+        }
+
+        [Fact]
+        public void SearchingAfterAFailedListShowsNoServices()
+        {
+            LoginAndChoose("SRV-GONE");
+            Open("List services");
+            Phone.Do("answer Back");
+            Assert.Contains("No services found", Phone.Do("search ServiceSearchBar web"));
+            Assert.Contains("No services found", Phone.Do("type ServiceSearchBar "));
+        }
+
+        [Fact]
+        public void StartingAfterTheConnectionDroppedShowsAnAlert()
+        {
+            OpenService("SRV-WEB01", "Print Spooler");
+            quarovik.App.sshconnection.Disconnect();
+            Phone.Do("tap Start");
+            Assert.Contains("alert \"Null!\": Something went wrong!", Phone.Do("answer Yes"));
         }
 
         [Fact]
@@ -66,9 +104,19 @@ namespace quarovik.Tests
         {
             OpenService("SRV-LEGACY02", "SQL Server (MSSQLSERVER)");
             Phone.Do("pick pkStartupType manual");
-            Assert.Contains("exec: sc.exe config SRV-LEGACY02 binpath= MSSQLSERVER start= manual", GatewayLog);
+            Assert.Contains(@"exec: sc.exe \\SRV-LEGACY02 config MSSQLSERVER start= demand", GatewayLog);
             Phone.Do("back");
             Assert.Contains("row: START_TYPE | Manual", Phone.Do("tap SQL Server (MSSQLSERVER)"));
+        }
+
+        [Fact]
+        public void ChangesTheStartupTypeInTheWinRmForm()
+        {
+            OpenService("SRV-WEB01", "Windows Update");
+            Phone.Do("pick pkStartupType disabled");
+            Assert.Contains("exec: Set-Service -ComputerName SRV-WEB01 -Name wuauserv -StartupType disabled", GatewayLog);
+            Phone.Do("back");
+            Assert.Contains("row: START_TYPE | Disabled", Phone.Do("tap Windows Update"));
         }
 
         [Fact]

@@ -44,7 +44,7 @@ namespace quarovik.Views
 
             String item = viewModel.GetServiceState();
             if (viewModel.GetServiceState() == "auto")
-                item = "disabled";
+                item = "automatic";
             
                 // The handler is detached while the initial selection is set, so showing the
                 // current state does not send a remote command.
@@ -78,11 +78,12 @@ namespace quarovik.Views
 
             if (App.loginViewModel.isWMI)
             {
-                App.sshconnection.RunCommand("sc.exe config " + App.loginViewModel.Target + " binpath= " + viewModel.GetServiceName() + " start= " + pkStartupType.SelectedItem.ToString());
+                // sc.exe names the automatic and manual start types auto and demand.
+                App.sshconnection.RunCommand("sc.exe \\\\" + App.loginViewModel.Target + " config " + viewModel.GetServiceName() + " start= " + pkStartupType.SelectedItem.ToString().Replace("automatic", "auto").Replace("manual", "demand"));
                 return;
             }
 
-            App.sshconnection.RunCommand("Set-Service -Name " + App.loginViewModel.Target + " -Startuptype " + viewModel.GetServiceName() + " " + pkStartupType.SelectedItem.ToString());
+            App.sshconnection.RunCommand("Set-Service -ComputerName " + App.loginViewModel.Target + " -Name " + viewModel.GetServiceName() + " -StartupType " + pkStartupType.SelectedItem.ToString());
         }
     }
 }

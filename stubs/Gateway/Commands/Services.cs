@@ -1,7 +1,7 @@
 // Stand-in for the Windows management gateway: the services of a target (ServiceListViewModel,
 // ServiceManagement.ServiceViewModel, ServiceDetailPage): the list (tasklist /s T /svc, sc query ...),
-// a service's "KEY : value" lines (wmic -U T 'sc qc NAME', net rpc ... status), Start/Stop and the
-// startup type (sc.exe config ..., Set-Service ...), each in its WMI and its WinRM form.
+// a service's "KEY : value" lines (wmic -U 'T' 'sc qc NAME', net rpc ... status), Start/Stop and the
+// startup type (sc.exe \\T config ..., Set-Service ...), each in its WMI and its WinRM form.
 using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -14,18 +14,26 @@ namespace Gateway.Commands
         {
             (@"^tasklist /s (\S+) /svc$", "wmi", "list"),
             (@"^sc query state= all --% --server=\\\\(\S+)$", "winrm", "list"),
-            (@"^wmic -U (\S+) 'sc qc (\S+)'$", "wmi", "status"),
-            (@"^net rpc -S (\S+) service status '(.+)' -N$", "winrm", "status"),
-            (@"^wmic -U (\S+) 'service where name='\\''(.+)'\\'' call (Start|Stop)Service'$", "wmi", "change"),
-            (@"^net rpc -S (\S+) service '(.+)' (start|stop) -N$", "winrm", "change"),
-            (@"^sc\.exe config (\S+) binpath= (\S+) start= (\w+)$", "wmi", "startType"),
-            (@"^Set-Service -Name (\S+) -Startuptype (\S+) (\w+)$", "winrm", "startType"),
+            (@"^wmic -U '(" + Quoted + @")' 'sc qc (\S+)'$", "wmi", "status"),
+            (@"^net rpc -S '(" + Quoted + @")' service status '(.+)' -N$", "winrm", "status"),
+            (@"^wmic -U '(" + Quoted + @")' 'service where name='\\''(.+)'\\'' call (Start|Stop)Service'$", "wmi", "change"),
+            (@"^net rpc -S '(" + Quoted + @")' service '(.+)' (start|stop) -N$", "winrm", "change"),
+            (@"^sc\.exe \\\\(\S+) config (\S+) start= (\w+)$", "wmi", "startType"),
+            (@"^Set-Service -ComputerName (\S+) -Name (\S+) -StartupType (\w+)$", "winrm", "startType"),
         };
 
-        // The picker's words and the start types the list shows.
+        // A value quoted for a POSIX shell: 'it'\''s'.
+        const string Quoted = @"(?:[^']|'\\'')*";
+
+        // The start types of Set-Service (the picker's words) and of sc.exe, and the start types the list shows.
         static readonly Dictionary<string, string> StartTypes = new Dictionary<string, string>
         {
             ["automatic"] = "Auto", ["manual"] = "Manual", ["disabled"] = "Disabled",
+        };
+
+        static readonly Dictionary<string, string> ScStartTypes = new Dictionary<string, string>
+        {
+            ["auto"] = "Auto", ["demand"] = "Manual", ["disabled"] = "Disabled",
         };
 
         public Reply Answer(string command, Fleet fleet)
@@ -35,18 +43,18 @@ namespace Gateway.Commands
                 var m = Regex.Match(command, pattern);
                 if (m.Success)
                 {
-                    var target = fleet.Target(m.Groups[1].Value, form);
+                    var target = fleet.Target(m.Groups[1].Value.Replace("'\\''", "'"), form);
                     if (target == null)
                     {
                         return Reply.Refused(m.Groups[1].Value);
                     }
-                    return Answer(job, (JArray)target["services"], m);
+                    return Answer(job, form == "wmi" ? ScStartTypes : StartTypes, (JArray)target["services"], m);
                 }
             }
             return null;
         }
 
-        static Reply Answer(string job, JArray services, Match m)
+        static Reply Answer(string job, Dictionary<string, string> startTypes, JArray services, Match m)
         {
             var output = new StringBuilder();
             if (job == "list")
@@ -70,7 +78,7 @@ namespace Gateway.Commands
             }
             else if (job == "startType")
             {
-                if (!StartTypes.TryGetValue(m.Groups[3].Value, out var startType))
+                if (!startTypes.TryGetValue(m.Groups[3].Value, out var startType))
                 {
                     return new Reply($"[SC] ChangeServiceConfig FAILED 87: The parameter is incorrect.\r\n", 1);
                 }
