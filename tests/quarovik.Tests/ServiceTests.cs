@@ -104,7 +104,7 @@ namespace quarovik.Tests
         {
             OpenService("SRV-LEGACY02", "SQL Server (MSSQLSERVER)");
             Phone.Do("pick pkStartupType manual");
-            Assert.Contains(@"exec: sc.exe \\SRV-LEGACY02 config MSSQLSERVER start= demand", GatewayLog);
+            Assert.Contains(@"exec: sc.exe '\\SRV-LEGACY02' config MSSQLSERVER start= demand", GatewayLog);
             Phone.Do("back");
             Assert.Contains("row: START_TYPE | Manual", Phone.Do("tap SQL Server (MSSQLSERVER)"));
         }
@@ -114,7 +114,7 @@ namespace quarovik.Tests
         {
             OpenService("SRV-WEB01", "Windows Update");
             Phone.Do("pick pkStartupType disabled");
-            Assert.Contains("exec: Set-Service -ComputerName SRV-WEB01 -Name wuauserv -StartupType disabled", GatewayLog);
+            Assert.Contains("exec: Set-Service -ComputerName 'SRV-WEB01' -Name wuauserv -StartupType disabled", GatewayLog);
             Phone.Do("back");
             Assert.Contains("row: START_TYPE | Disabled", Phone.Do("tap Windows Update"));
         }

@@ -79,11 +79,11 @@ namespace quarovik.Views
             if (App.loginViewModel.isWMI)
             {
                 // sc.exe names the automatic and manual start types auto and demand.
-                App.sshconnection.RunCommand("sc.exe \\\\" + App.loginViewModel.Target + " config " + viewModel.GetServiceName() + " start= " + pkStartupType.SelectedItem.ToString().Replace("automatic", "auto").Replace("manual", "demand"));
+                App.sshconnection.RunCommand("sc.exe '\\\\" + Services.DL.EscapeSingleQuotes(App.loginViewModel.Target) + "' config " + viewModel.GetServiceName() + " start= " + pkStartupType.SelectedItem.ToString().Replace("automatic", "auto").Replace("manual", "demand"));
                 return;
             }
 
-            App.sshconnection.RunCommand("Set-Service -ComputerName " + App.loginViewModel.Target + " -Name " + viewModel.GetServiceName() + " -StartupType " + pkStartupType.SelectedItem.ToString());
+            App.sshconnection.RunCommand("Set-Service -ComputerName '" + Services.DL.EscapeSingleQuotes(App.loginViewModel.Target) + "' -Name " + viewModel.GetServiceName() + " -StartupType " + pkStartupType.SelectedItem.ToString());
         }
     }
 }

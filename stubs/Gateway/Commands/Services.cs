@@ -18,12 +18,15 @@ namespace Gateway.Commands
             (@"^net rpc -S '(" + Quoted + @")' service status '(.+)' -N$", "winrm", "status"),
             (@"^wmic -U '(" + Quoted + @")' 'service where name='\\''(.+)'\\'' call (Start|Stop)Service'$", "wmi", "change"),
             (@"^net rpc -S '(" + Quoted + @")' service '(.+)' (start|stop) -N$", "winrm", "change"),
-            (@"^sc\.exe \\\\(\S+) config (\S+) start= (\w+)$", "wmi", "startType"),
-            (@"^Set-Service -ComputerName (\S+) -Name (\S+) -StartupType (\w+)$", "winrm", "startType"),
+            (@"^sc\.exe '\\\\(" + PsQuoted + @")' config (\S+) start= (\w+)$", "wmi", "startType"),
+            (@"^Set-Service -ComputerName '(" + PsQuoted + @")' -Name (\S+) -StartupType (\w+)$", "winrm", "startType"),
         };
 
         // A value quoted for a POSIX shell: 'it'\''s'.
         const string Quoted = @"(?:[^']|'\\'')*";
+
+        // A value quoted for PowerShell: 'it''s'.
+        const string PsQuoted = @"(?:[^']|'')*";
 
         // The start types of Set-Service (the picker's words) and of sc.exe, and the start types the list shows.
         static readonly Dictionary<string, string> StartTypes = new Dictionary<string, string>
@@ -43,7 +46,7 @@ namespace Gateway.Commands
                 var m = Regex.Match(command, pattern);
                 if (m.Success)
                 {
-                    var target = fleet.Target(m.Groups[1].Value.Replace("'\\''", "'"), form);
+                    var target = fleet.Target(m.Groups[1].Value.Replace(job == "startType" ? "''" : "'\\''", "'"), form);
                     if (target == null)
                     {
                         return Reply.Refused(m.Groups[1].Value);
