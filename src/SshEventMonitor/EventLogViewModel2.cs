@@ -69,7 +69,7 @@ namespace SshEventMonitor
                     }
                     else
                     {
-                        sshcmd = App.sshconnection.RunCommand("psexec64 -accepteula -nobanner -i " + App.loginViewModel.Target +
+                        sshcmd = App.sshconnection.RunCommand("psexec64 -accepteula -nobanner -i '" + quarovik.Services.DL.EscapeSingleQuotes(App.loginViewModel.Target) + "'" +
                                         StringTable.GetString(67706));
                     }
                     if (sshcmd.ExitStatus != 0) throw new Exception();

@@ -60,6 +60,7 @@ namespace quarovik.Tests
             var screen = Phone.Do("tap \"Remote Desktop Issue\"");
 
             Assert.Contains("== ReportRDPPage", screen);
+            Assert.Contains("psexec64 -accepteula -nobanner -i 'SRV-WEB01'", GatewayLog);
             Assert.Contains("alert \"Error\": Error has occured during this call.", screen);
         }
 
