@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using quarovik.Helpers;
 using quarovik.ViewModels;
+using quarovik.Views;
 using Xunit;
 
 namespace quarovik.Tests
@@ -79,6 +80,7 @@ namespace quarovik.Tests
         public void AFilterNarrowsTheEntries()
         {
             OpenSystemLog();
+            Assert.StartsWith("Click to set a Filter", EventLogPage.ViewModel.Label);
             Phone.Do("tap 1");
             Phone.Do("check errorCheck");
             Phone.Do("check wrnCheck");
@@ -89,6 +91,20 @@ namespace quarovik.Tests
             Assert.Contains("== EventLogPage", screen);
             Assert.Equal(1, Rows(screen));
             Assert.Contains("Error | 7000", screen);
+            Assert.Equal("", EventLogPage.ViewModel.Label);
+        }
+
+        [Fact]
+        public void OnAnEmptyPageNextAndPreviousAreDisabled()
+        {
+            OpenSystemLog();
+            Phone.Do("tap 1");
+            Phone.Do("date startPicker 2030-05-01");
+            Phone.Do("date endPicker 2030-05-03");
+            Assert.Equal(0, Rows(Phone.Do("tap Apply")));
+
+            Assert.Matches(@"#btnNext:.*\(disabled\)", Phone.Do("tap btnNext"));
+            Assert.Matches(@"#btnPrev:.*\(disabled\)", Phone.Do("tap btnPrev"));
         }
 
         [Fact]

@@ -106,12 +106,11 @@ namespace quarovik.ViewModels
         }
 
         /// <summary>
-        /// The getter always returns the resource string, so values set here only raise change
-        /// notification.
+        /// The filter hint while no filter is set, else empty; GetElog sets it.
         /// </summary>
         public string Label
         {
-            get { return Strings.LabelLogEntity; }
+            get { return _label; }
             set { SetProperty(ref _label, value); }
         }
         private string _label;

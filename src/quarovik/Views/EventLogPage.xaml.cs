@@ -96,8 +96,14 @@ namespace quarovik.Views
                 btnNext.IsEnabled = true;
 
                 ViewModel.backPage = false;
+                // An empty page has no entry to page on from: Next is disabled and the view stays.
+                if (ViewModel.Elogs.Count == 0)
+                {
+                    btnNext.IsEnabled = false;
+                    return;
+                }
                 var copyList = new List<EventLogModel>(ViewModel.Elogs);
-                // The cursor is the Recordid of the last shown entry; an empty list throws here.
+                // The cursor is the Recordid of the last shown entry.
                 ViewModel.lastRecordElog = ViewModel.Elogs[ViewModel.Elogs.Count - 1].Recordid;
                 ViewModel.GetElog(LogName);
 
@@ -129,6 +135,12 @@ namespace quarovik.Views
                 btnNext.IsEnabled = true;
 
                 ViewModel.backPage = true;
+                // Nothing shown to page back from: Previous is disabled and the view stays.
+                if (ViewModel.Elogs.Count == 0)
+                {
+                    btnPrev.IsEnabled = false;
+                    return;
+                }
                 var copyList = new List<EventLogModel>(ViewModel.Elogs);
                 // Back cursor is the first Recordid minus pageSize, e.g. first id 120 with size 50
                 // gives 70; Recordid must parse as an int.
