@@ -6,7 +6,7 @@ namespace quarovik.Models
 	/// <summary>
 	/// Summary of one event log: name, record count and file sizes, all kept as text.
 	/// </summary>
-	public class EventLogListModel
+	public class EventLogListModel : INotifyPropertyChanged
 	{
 		public event PropertyChangedEventHandler PropertyChanged = delegate { };
 
