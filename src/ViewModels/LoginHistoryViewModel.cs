@@ -69,7 +69,7 @@ namespace ViewModels
                     }
                     else
                     {
-                        sshcmd = App.sshconnection.RunCommand("psexec64 -accepteula -nobanner -i " + App.loginViewModel.Target +
+                        sshcmd = App.sshconnection.RunCommand("psexec64 -accepteula -nobanner -i '" + quarovik.Services.DL.EscapeSingleQuotes(App.loginViewModel.Target) + "'" +
                                         StringTable.GetString(65254) + filter + StringTable.GetString(65454));
                     }
                     if (sshcmd.ExitStatus != 0) throw new Exception();

@@ -72,6 +72,7 @@ namespace quarovik.Tests
 
             var screen = Phone.Do("answer Ok");
 
+            Assert.Contains("psexec64 -accepteula -nobanner -i 'SRV-WEB01'", GatewayLog);
             Assert.Contains("alert \"Error\": Error has occured during this call.", string.Join("\n", Phone.Lines));
             Assert.Contains("label: No data", screen);
         }
