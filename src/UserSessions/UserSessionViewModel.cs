@@ -79,15 +79,16 @@ namespace UserSessions
                 for (int index = 0; index < lines.Length; index++)
                 {
                     string line = lines[index];
-                    string[] properties = System.Text.RegularExpressions.Regex.Replace(line.Remove(0, 1), @"\s+", " ").Split(new [] {' '}, StringSplitOptions.RemoveEmptyEntries);
+                    // Each record is "id|ID|name|NAME|KEY|VALUE|KEY|VALUE": the values sit at the odd indexes.
+                    string[] properties = line.Split('|');
 
-                    string username = properties[0];
+                    string username = properties[3];
                     string pid = properties[1].ToString();
 
                     StatusViewModel procinfomodel = new StatusViewModel();
                     procinfomodel.Id = pid;
                     procinfomodel.UserName = username;
-                    procinfomodel.State = properties[2];
+                    procinfomodel.State = properties[5];
 
                     procinfomodels.Add(procinfomodel);
                 }

@@ -48,6 +48,8 @@ namespace quarovik.Tests
         [Fact]
         public void LocalUsersAndAUsersDetails()
         {
+            // A disabled account whose password its user may still change.
+            Item("SRV-WEB01", "users", "name", "Guest")["passwordChangeable"] = true;
             var screen = OpenSystemInfo("SRV-WEB01", "ローカルユーザ");
             Assert.Contains("row: Administrator | Caption1 | True | Caption2 | Built-in account for administering", screen);
 
@@ -56,6 +58,7 @@ namespace quarovik.Tests
             Assert.Contains("== LocalUserDetailPage", screen);
             Assert.Contains("label: Built-in account for guest access to the computer/domain", screen);
             Assert.Matches(@"label: Field8:\s+\[\d+\] label: True", screen);
+            Assert.Matches(@"label: Field10:\s+\[\d+\] label: True", screen);
             Assert.Contains("button #btnenable: Enable User", screen);
             Assert.DoesNotContain("Disable User", screen);
         }
@@ -97,7 +100,7 @@ namespace quarovik.Tests
         public void SessionsAndRemote()
         {
             var screen = OpenSystemInfo("SRV-LEGACY02", "RDPセッション");
-            Assert.Contains("row: administrator | State | Active | Session Id | 1", screen);
+            Assert.Contains("row: administrator | State | Active | Session Id | pid.1", screen);
             Assert.DoesNotContain("No sessions found", screen);
 
             Phone.Do("tap Action");

@@ -16,6 +16,6 @@ namespace quarovik
         // Record markers: each record's first line starts with its first selected field.
         public const string DriveType = "DeviceID";
         public const string IPAddress = "IPAddress";
-        public const string AccountType = "name";
+        public const string AccountType = "Name";
     }
 }

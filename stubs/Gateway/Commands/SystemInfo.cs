@@ -3,7 +3,8 @@
 // local users (LocalUserCollector, "users"), adapters (NetworkInfoCollector, "adapters"), logical disks
 // (DiskInfoCollector, "logicalDisks"), sessions (UserSessionViewModel, "sessions"; the WinRM form names
 // no target, so it lists the gateway's own), a group's members (net localgroup, "groups"), and the
-// changes: ssh T disable|enable user NAME, and Get-LocalUser 'ID' | Remove-LocalUser (ends session ID).
+// changes: ssh T disable|enable user NAME, and Get-LocalUser 'ID' | Remove-LocalUser (ends session ID, given
+// as the WMI listing shows it, pid.ID, or bare).
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -18,8 +19,8 @@ namespace Gateway.Commands
 
         static readonly (string Pattern, string Form, string Job)[] Forms =
         {
-            ("^echo \"linux_commands_1\\.0\";uname -a;.*?-ComputerName " + Single + @".*%\{\$_\.sum / 1GB\}", "wmi", "os"),
-            ("^echo \"linux_commands_1\\.0\";uname -a;.*?-ComputerName " + Single + @".*\[math\]::round\(\(\$_\.Sum / 1GB\),2\)", "winrm", "os"),
+            ("^echo \"linux_commands_1\\.0\";uname -a;.*?-ComputerName " + Single + @".*%\{\$_\.sum / 1GB\}.*; \$\(Get-ComputerWMIInfo\)$", "wmi", "os"),
+            ("^echo \"linux_commands_1\\.0\";uname -a;.*?-ComputerName " + Single + @".*\[math\]::round\(\(\$_\.Sum / 1GB\),2\).*; \$\(Get-ComputerWMIInfo\)$", "winrm", "os"),
             (@"^\$computer = " + Double + @"; get-wmiobject -class Win32_UserAccount -computername \$computer \| select ", "wmi", "users"),
             (@"^\$computer = " + Double + @"; Get-LocalUser \| ForEach-Object ", "winrm", "users"),
             (@"^\$computer = " + Double + @"; get-wmiobject -class Win32_NetworkAdapterConfiguration -computername \$computer \| select ", "wmi", "adapters"),
@@ -56,13 +57,17 @@ namespace Gateway.Commands
                     case "os":
                         return Os(fleet.Gateway["os"], target["os"], wmi);
                     case "users":
-                        return List(items.Select(u => User(u, name, wmi)));
+                        return List(items.Select(u => User(u, name, wmi, command)));
                     case "adapters":
                         return List(items.Select(a => Adapter(a, wmi)));
                     case "logicalDisks":
                         return List(items.Select(d => Disk(d, wmi, items)));
                     case "sessions":
-                        return new Reply(string.Concat(items.Select(s => $" {s["user"],-22} {s["id"],3}  {s["state"]}\r\n")));
+                        // Each session as the script's pipe-separated process record: its user in the name field,
+                        // its state in the third (threads, or owner in the WinRM form).
+                        return new Reply(string.Concat(items.Select(s => wmi
+                            ? $"id|pid.{s["id"]}|name|{s["user"]}|threads|{s["state"]}|mem|<1 MB\r\n"
+                            : $"id|{s["id"]}|name|{s["user"]}|owner|{s["state"]}|path|\r\n")));
                     case "members":
                         var group = Find(target["groups"], m.Groups["name"].Value);
                         return group == null
@@ -72,7 +77,7 @@ namespace Gateway.Commands
                 }
 
                 var found = job == "user" ? Find(target["users"], m.Groups["name"].Value)
-                    : Find(target["sessions"], m.Groups["id"].Value.Replace("''", "'"), "id");
+                    : Find(target["sessions"], Regex.Replace(m.Groups["id"].Value.Replace("''", "'"), @"^pid\.", ""), "id");
                 if (found == null)
                 {
                     return new Reply($"Get-LocalUser : User {(job == "user" ? m.Groups["name"] : m.Groups["id"])} was not found.\r\n", 1);
@@ -113,17 +118,20 @@ namespace Gateway.Commands
         }
 
         // The fields in the order each form's select list names them.
-        static (string, object)[] User(JObject u, string target, bool wmi)
+        static (string, object)[] User(JObject u, string target, bool wmi, string command)
         {
             var disabled = (bool)u["disabled"];
             var expires = (string)u["passwordExpires"];
-            // The WinRM form's Disabled line carries the account's disabled flag, as the WMI one does.
+            // The WinRM form's Disabled and PasswordChangeable lines carry what its script assigns them:
+            // "-not $lu.Enabled" and $lu.UserMayChangePassword, or AccountExpires (none here) and Enabled.
+            var flags = wmi || command.Contains("Disabled = -not $lu.Enabled;");
+            var changeable = wmi || command.Contains("PasswordChangeable = $lu.UserMayChangePassword;");
             return new (string, object)[]
             {
-                ("name", u["name"]), ("FullName", u["fullName"]), ("Caption", wmi ? $"{target}\\{u["name"]}" : u["description"]),
+                ("Name", u["name"]), ("FullName", u["fullName"]), ("Caption", wmi ? $"{target}\\{u["name"]}" : u["description"]),
                 ("Status", wmi ? (disabled ? "Degraded" : "OK") : !disabled), ("LocalAccount", wmi ? true : "Local"),
-                ("PasswordExpires", wmi ? expires != "" : expires), ("AccountType", u["accountType"]), ("Disabled", disabled),
-                (wmi ? "Lockout" : "LockOut", u["lockout"]), ("PasswordChangeable", wmi ? u["passwordChangeable"] : !disabled),
+                ("PasswordExpires", wmi ? expires != "" : expires), ("AccountType", u["accountType"]), ("Disabled", flags ? disabled : ""),
+                (wmi ? "Lockout" : "LockOut", u["lockout"]), ("PasswordChangeable", changeable ? u["passwordChangeable"] : !disabled),
                 ("PasswordRequired", u["passwordRequired"]),
             };
         }
@@ -140,7 +148,7 @@ namespace Gateway.Commands
                 ("DHCPLeaseExpires", wmi ? a["dhcpLeaseExpires"] : a["driverDate"]), ("DHCPLeaseObtained", wmi ? a["dhcpLeaseObtained"] : a["driverDate"]),
                 ("Description", a["description"]),
                 ("DNSDomainSuffixSearchOrder", wmi ? a["dnsSuffixes"] : string.Join(" ", a["dnsSuffixes"])),
-                ("DNSServerSearchOrder", wmi ? a["dnsServers"] : string.Concat(a["dnsServers"])),
+                ("DNSServerSearchOrder", wmi ? a["dnsServers"] : string.Join(" ", a["dnsServers"])),
             };
         }
 
