@@ -203,6 +203,10 @@ namespace SystemInfo.Disks
             {
                 Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.Error, AppResources.ResultEmptyVar, AppResources.OK);
             }
+            catch (Exception e)
+            {
+                Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.Error, AppResources.UnknownError, AppResources.OK);
+            }
 
 
             return diskModels;

@@ -85,7 +85,7 @@ namespace quarovik.ViewModels
             }
             else if (categoryChosen == "WINPATCHES")
             {
-                sshCommand = App.sshconnection.RunCommand(@"systeminfo /s " + App.loginViewModel.Target + @" | find ""OS Version"" /C");
+                sshCommand = App.sshconnection.RunCommand(@"systeminfo /s " + App.loginViewModel.Target + @" | find ""KB""");
             }
             else if (categoryChosen == "DOMAIN")
             {
@@ -110,23 +110,22 @@ namespace quarovik.ViewModels
             stopwatch.Stop();
             Time = stopwatch.Elapsed.TotalSeconds.ToString("0.#") + "s";
 
-            // Only trailing line breaks are removed, so the leading lines stay and are skipped by
-            // the loop below.
-            var rows = sshCommand.Result.TrimEnd('\r', '\n').Split('\n');
-            if (rows.Length > 2)
+            // Leading and trailing line breaks are removed, so each line left is a row; empty output
+            // gives an empty list.
+            var rows = sshCommand.Result.Trim('\r', '\n').Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            sshCommand.Dispose();
+            if (rows.Length > 0)
             {
-                // Skips the first two and the last two lines; output with five lines gives rows 2
-                // only, and four or fewer lines gives an empty list.
-                for (var i = 2; i < rows.Length - 2; i++)
+                for (var i = 0; i < rows.Length; i++)
                 {
 
 
                     var infoModel = new quarovik.Models.SystemInfoModel();
 
                     var row = rows[i].Trim();
-                    // Splits at the first colon only, so values that contain colons, such as times
-                    // or IPv6 addresses, stay whole.
-                    var rawCols = row.Split(new[] { ':' }, 2);
+                    // Splits at the first colon, or the first equals sign of wmic's /VALUE lines, only,
+                    // so values that contain colons, such as times or IPv6 addresses, stay whole.
+                    var rawCols = row.Split(new[] { ':', '=' }, 2);
                     if (rawCols.Length > 1)
                     {
                         infoModel.Key = rawCols[0];
