@@ -111,16 +111,15 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 					{
 						Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Connection error", "Connection to server failed", "OK");
 					}
-
+					return;
 				}
-				// The measured time covers the remote call, including a failed one. Parsing
-				// continues after the alert.
+				// The measured time covers the remote call.
 				time_mea.Stop();
 				// For example, 1.234 s is shown as "1.23 seconds".
 				Time = time_mea.Elapsed.TotalSeconds.ToString("0.00") + " seconds";
 				// Trimming the outer CR/LF keeps a trailing blank row out of the list. Rows still
-				// end in '\r' after splitting on '\n', and line 116 removes it. The first two rows
-				// are header lines and are skipped.
+				// end in '\r' after splitting on '\n', and the row's Trim removes it. The first two
+				// rows are header lines and are skipped.
 				string[] rows = command.Result.Trim('\r', '\n').Split('\n');
 				var logfilelist = new List<LogonEventRecord>();
 				if (rows.Length > 2)
@@ -131,15 +130,15 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 						string thetime = String.Empty;
 						string theid = String.Empty;
 						string themsg = String.Empty;
-						// Splitting on whitespace keeps only the third token as the message. A row
-						// with fewer than three tokens throws IndexOutOfRangeException, which the
-						// outer handler reports as an alert.
+						// Splitting on whitespace gives the time, the id and the message's words,
+						// joined again with single spaces. A row without a message keeps an empty
+						// one; a row of one token is skipped.
 						string[] datatitles = Regex.Split(row, @"\s+");
-						if (datatitles.Length > 0)
+						if (datatitles.Length > 1)
 						{
 							thetime = datatitles[0].Trim();
 							theid = datatitles[1].Trim();
-							themsg = datatitles[2].Trim().Replace("'", "");
+							themsg = string.Join(" ", datatitles, 2, datatitles.Length - 2).Trim().Replace("'", "");
 						
 							LogonEventRecord data = new LogonEventRecord
 							{
