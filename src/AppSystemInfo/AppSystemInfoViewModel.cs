@@ -109,9 +109,10 @@ namespace AppSystemInfo
                 }
                 catch (Exception exc)
                 {
-                    // DisplayAlert is not awaited, so execution continues past this point while
-                    // the alert is shown.
+                    // DisplayAlert is not awaited; the empty list is returned while the alert is
+                    // shown, so nothing is parsed.
                     Application.Current.MainPage.DisplayAlert(StringTable.GetString(2450), StringTable.GetString(2464), StringTable.GetString(2746));
+                    return list;
                 }
 
 

@@ -81,8 +81,9 @@ namespace HotFixInfo
                 }
                 catch (Exception exc)
                 {
-                    // The alert is not awaited, and parsing continues after it.
+                    // The alert is not awaited; the empty list is returned, so nothing is parsed.
                     Application.Current.MainPage.DisplayAlert(StringTable.GetString(2450), StringTable.GetString(2464), StringTable.GetString(2746));
+                    return list;
                 }
 
                 stopwatch.Stop();

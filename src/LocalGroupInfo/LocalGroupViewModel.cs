@@ -81,8 +81,9 @@ namespace LocalGroupInfo
                 }
                 catch (Exception exc)
                 {
-                    // The alert is not awaited, and execution continues after it.
+                    // The alert is not awaited; the empty list is returned, so nothing is parsed.
                     Application.Current.MainPage.DisplayAlert(StringTable.GetString(2450), StringTable.GetString(2464), StringTable.GetString(2746));
+                    return list;
                 }
                 stopwatch.Stop();
                 string[] infoStr = lcmd.Result.Trim('\r', '\n').Split(new char[] { '\n' });
@@ -101,11 +102,10 @@ namespace LocalGroupInfo
                         string caption = string.Empty;
 
                         // Each row is split by the pattern into name, caption, SID and
-                        // description, in that order. A row with fewer than four parts throws
-                        // IndexOutOfRangeException, which ends parsing for the rest of the output.
+                        // description, in that order. A row with fewer than four parts is skipped.
                         string[] spl = Regex.Split(InfoData, StringTable.GetString(2786));
 
-                        if (spl.Length == 0)
+                        if (spl.Length < 4)
                         {
                             continue;
                         }

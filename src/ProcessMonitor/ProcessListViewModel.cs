@@ -222,11 +222,9 @@ namespace ProcessMonitor
                         string cpuval = string.Empty;
                         string pmval = string.Empty;
                         string[] dataArray = System.Text.RegularExpressions.Regex.Split(name, StringTable.GetString(2786));
-                        // Regex.Split always returns at least one element, so this test never
-                        // skips a line; a line with fewer than four fields throws
-                        // IndexOutOfRangeException, which aborts the whole load and keeps the
-                        // previous list.
-                        if (dataArray.Length > 0)
+                        // A line with fewer than four fields, such as a blank or wrapped line, is
+                        // skipped.
+                        if (dataArray.Length > 3)
                         {
                             image = dataArray[0].Trim();
                             id = dataArray[1].Trim();
@@ -264,8 +262,11 @@ namespace ProcessMonitor
             // string matches every process because Contains("") is always true.
             e = e.ToLower();
             e = e.Trim();
-            // Throws if no load has set the unfiltered list yet, since GetAllProcesses then
-            // returns null.
+            // Nothing to filter until a load has set the unfiltered list.
+            if (GetAllProcesses() == null)
+            {
+                return;
+            }
             var filtered = GetAllProcesses().Where(p => p.Name.ToLower().Contains(e));
 
             Processes = new ObservableCollection<ProcessStats>(filtered);

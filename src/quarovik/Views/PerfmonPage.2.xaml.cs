@@ -351,7 +351,8 @@ namespace quarovik.Views
                             Orientation = StackOrientation.Vertical,
                             HorizontalOptions = LayoutOptions.FillAndExpand,
                             Margin = new Thickness(0d, 5d, 0d, 0d),
-                            Children = { cpuFrame, memoryFrame, diskFrame, networkFrame }
+                            // The disk and network panels share a row, in the grid columns set above.
+                            Children = { cpuFrame, memoryFrame, new Grid { Children = { diskFrame, networkFrame } } }
                         }
                     }
                 }

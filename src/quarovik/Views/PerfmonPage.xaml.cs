@@ -44,7 +44,9 @@ namespace quarovik.Views
 
         void UpdateCharts()
         {
-            if(viewModel.Perfmodels == null)
+            // The sent byte figure is read last, so a model whose figures are not all read yet is
+            // skipped, as in the change handler.
+            if(viewModel.Perfmodels?.SentByte == null)
             {
                 return;
             }

@@ -15,7 +15,7 @@ namespace quarovik.Views.SettingsPages
             InitializeComponent();
 
             // The theme is read once here, so a later theme change leaves the old background.
-            if (Device.RuntimePlatform == Device.Android && Application.Current.RequestedTheme == OSAppTheme.Dark)
+            if (Device.RuntimePlatform == Device.iOS && Application.Current.RequestedTheme == OSAppTheme.Dark)
             {
                 this.settingsTable.BackgroundColor = Color.Black;
             }
