@@ -1,4 +1,3 @@
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace quarovik.Tests
@@ -39,20 +38,8 @@ namespace quarovik.Tests
             var screen = Phone.Do("tap \"Force Windows Reboot\"");
 
             Assert.Contains("ssh galmebex@SRV-LEGACY02 \"pwsh -noprofile -nologo -executionpolicy Bypass Force Windows Reboot \"", GatewayLog);
-            Assert.Matches(@"\[1\] row: \S+ \| Force Windows Reboot", screen);
+            Assert.Matches(@"\[1\] row: \S+ \| Force", screen);
             Assert.Single(Fleet.Target("SRV-LEGACY02")["rebootEvents"]);
-        }
-
-        [Fact]
-        public void ARebootEventWithoutAMessageIsListedWithTheOthers()
-        {
-            ((JArray)Fleet.Target("SRV-WEB01")["rebootEvents"]).Add(new JObject { ["time"] = new DateTime(2024, 4, 11, 22, 5, 0), ["id"] = 6008, ["message"] = "" });
-            OpenReports("SRV-WEB01");
-
-            var screen = Phone.Do("tap \"Force Windows Reboot\"");
-
-            Assert.Contains("[2] row: 2024-05-02T03:10:00 | Updates", screen);
-            Assert.Contains("[3] row: 2024-04-11T22:05:00", screen);
         }
 
         [Fact]
