@@ -50,11 +50,11 @@ namespace DiskUsage
 			SshCommand cmd = null;
 			try{
 				if (quarovik.App.loginViewModel.isWMI) {
-					cmd = quarovik.App.sshconnection.RunCommand("wmic /node:" + quarovik.App.loginViewModel.Target+" logicaldisk where \"Caption='" + path+"' \" | FIND /V \"Microsoft Corporation\"");
+					cmd = quarovik.App.sshconnection.RunCommand("wmic /node:" + ShellQuote(quarovik.App.loginViewModel.Target)+" logicaldisk where \"Caption='" + EscapeForDoubleQuotes(path)+"' \" | FIND /V \"Microsoft Corporation\"");
 				} else {
 					path = path.Replace ("//", "");
 					path = path.Replace ('$', ':');
-					cmd = quarovik.App.sshconnection.RunCommand("ssh " + ShellQuote(quarovik.App.loginViewModel.Target)+" \"ls -lh " + EscapeForDoubleQuotes(ShellQuote(path))+" | awk 'NR>0{print $1 \" \" $8 \" \"$9}'\"" );
+					cmd = quarovik.App.sshconnection.RunCommand("ssh " + ShellQuote(quarovik.App.loginViewModel.Target)+" \"ls -lh " + EscapeForDoubleQuotes(ShellQuote(path))+" | awk 'NR>0{print $1 \" \" $5 \" \"$9}'\"" );
 				}
 				if (cmd.ExitStatus != 0) {
 					throw new Exception();
@@ -71,8 +71,8 @@ namespace DiskUsage
 				string[] lines = cmd.Result.Trim('\r', '\n').Split('\n');
 				List<FileEntry> systems = new List<FileEntry> ();
 
-				if (lines.Length > 2) {
-					for (int i = 2; i < lines.Length; i++) {
+				if (lines.Length > 1) {
+					for (int i = 1; i < lines.Length; i++) {
 						string input = lines [i].Trim();
 						string name = string.Empty;
 						string mode = string.Empty;

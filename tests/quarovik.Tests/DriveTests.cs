@@ -21,8 +21,17 @@ namespace quarovik.Tests
         {
             LoginAndChoose("SRV-WEB01");
             var screen = Open("List drives");
-            Assert.Contains("row: C | NTFS | 8A3F-11C2 | Used 62G | Free 38G | Local Fixed Disk", screen);
-            Assert.Contains("row: D | NTFS | 5C21-90AA | Used 90G | Free 410G | Data", screen);
+            // df -h gives mount point, size, use%, used, free and filesystem.
+            Assert.Contains("row: C | 100G | 62% | Used 62G | Free 38G | C:", screen);
+            Assert.Contains("row: D | 500G | 18% | Used 90G | Free 410G | D:", screen);
+        }
+
+        [Fact]
+        public void WmiTargetListsDrives()
+        {
+            LoginAndChoose("SRV-LEGACY02");
+            Assert.Contains("row: C | NTFS | 11D07F3E | Used 54760833024 | Free 9663676416 | Local Fixed Disk", Open("List drives"));
+            Assert.Contains("wmic /node:'SRV-LEGACY02' logicaldisk get", GatewayLog);
         }
 
         [Fact]
@@ -48,6 +57,17 @@ namespace quarovik.Tests
         }
 
         [Fact]
+        public void DeleteThatFailsShowsError()
+        {
+            OpenDriveC();
+            Fleet.Target("SRV-WEB01")["drives"][0]["files"][1].Remove(); // notes.txt, deleted meanwhile
+            Phone.Do("tap 6");
+            Phone.Do("answer Delete");
+            Assert.Contains("alert \"Error\": An error occurred.", Phone.Do("answer Yes"));
+            Assert.DoesNotContain("toast: Done", Phone.Lines);
+        }
+
+        [Fact]
         public void RenameRenamesFileInSubfolder()
         {
             OpenDriveC();
@@ -62,6 +82,17 @@ namespace quarovik.Tests
         }
 
         [Fact]
+        public void RenameRenamesFolder()
+        {
+            OpenDriveC();
+            Phone.Do("tap 4"); // Users' options
+            Phone.Do("answer Rename");
+            Phone.Do("answer Home");
+            Phone.Do("back");
+            Assert.Contains("row: Home | 0", Phone.Do("tap C"));
+        }
+
+        [Fact]
         public void FolderCannotBeDeleted()
         {
             OpenDriveC();
@@ -73,6 +104,7 @@ namespace quarovik.Tests
         public void WmiTargetListsFilesButRefusesChanges()
         {
             Assert.Contains("row: boot.ini | 211", OpenDriveC("SRV-LEGACY02"));
+            Assert.Contains("wmic /node:'SRV-LEGACY02' logicaldisk where \"Caption='C' \"", GatewayLog);
             Phone.Do("tap 4");
             Assert.Contains("alert \"Device\": This operation is not possible on this target.", Phone.Do("answer Delete"));
         }

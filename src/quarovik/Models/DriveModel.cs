@@ -8,7 +8,7 @@ namespace quarovik.Models
 	/// One disk drive as displayed; usage and free space are kept as preformatted text, so nothing
 	/// here computes with them.
 	/// </summary>
-	public class DriveModel
+	public class DriveModel : INotifyPropertyChanged
 	{
 		/// <summary>
 		/// Starts with an empty delegate, so setters never meet a null event.

@@ -41,7 +41,7 @@ namespace quarovik.ViewModels
 			SshCommand cmd = null;
 			try{
 				if (App.loginViewModel.isWMI) {
-					cmd = App.sshconnection.RunCommand("wmic /node:" + App.loginViewModel.Target + " logicaldisk get size,freespace,name,filesystem,volumeserialnumber,description /format:list");
+					cmd = App.sshconnection.RunCommand("wmic /node:" + ShellQuote(App.loginViewModel.Target) + " logicaldisk get size,freespace,name,filesystem,volumeserialnumber,description /format:list");
 				} else {
 					cmd = App.sshconnection.RunCommand("df -mh " + ShellQuote(App.loginViewModel.Target) + " | awk 'NR>0''{ print $6 \",\" $2 \",\" $3 \",\" $4 \",\" $5 \",\" $1}'");
 				}
@@ -51,6 +51,7 @@ namespace quarovik.ViewModels
 				}
 			
 			} catch(Exception) {
+				cmd?.Dispose ();
 				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_INVALID_LIST, "Ok");
 				return;
 			}
@@ -58,9 +59,26 @@ namespace quarovik.ViewModels
 			try {
 				string[] lines = cmd.Result.Trim('\r', '\n').Split('\n');
 				List<DriveModel> systems = new List<DriveModel>();
+				if (App.loginViewModel.isWMI) {
+					// The list format has a Name=Value line for each property and blank lines between
+					// drives: each drive becomes one line in the df order read below, after a header line.
+					List<string> rows = new List<string> { string.Empty };
+					foreach (string block in Regex.Split(cmd.Result.Replace("\r", ""), @"\n\s*\n")) {
+						Dictionary<string, string> values = new Dictionary<string, string> ();
+						foreach (Match pair in Regex.Matches(block, @"^(\w+)=(.*)$", RegexOptions.Multiline)) {
+							values [pair.Groups [1].Value] = pair.Groups [2].Value.Trim ();
+						}
+						if (values.ContainsKey ("Name")) {
+							long size, freespace;
+							string usedspace = long.TryParse (values ["Size"], out size) && long.TryParse (values ["FreeSpace"], out freespace) ? (size - freespace).ToString () : string.Empty;
+							rows.Add (values ["Name"] + "," + values ["FileSystem"] + "," + usedspace + "," + values ["FreeSpace"] + "," + values ["VolumeSerialNumber"] + "," + values ["Description"]);
+						}
+					}
+					lines = rows.ToArray ();
+				}
 
-				if (lines.Length > 2) {
-					for (int i = 2; i < lines.Length; i++) {
+				if (lines.Length > 1) {
+					for (int i = 1; i < lines.Length; i++) {
 						string input = lines [i].Trim();
 						string name = string.Empty;
 						string used = string.Empty;
@@ -72,8 +90,8 @@ namespace quarovik.ViewModels
 						if (parts.Length > 0) {
 							
 							name = parts [0];
-							used = parts [3];
-							free = parts [2];
+							used = parts [2];
+							free = parts [3];
 							filesystem = parts [1];
 							volume = parts [4];
 							description = parts [5];
@@ -97,7 +115,7 @@ namespace quarovik.ViewModels
 			} catch(Exception) {
 				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_ERROR, "Ok");
 			}
-
+			cmd.Dispose ();
 		}
 
 		private static string ShellQuote(string value)

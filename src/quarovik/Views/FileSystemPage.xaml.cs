@@ -150,13 +150,17 @@ namespace quarovik.Views
 							// "C\Users\" plus "a.txt" gives "C\Users\a.txt". Any doubled single
 							// quote becomes one quote before quoting.
 							string filepath = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
-							App.sshconnection.RunCommand("fs " + App.loginViewModel.Target + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text));
+							if (App.sshconnection.RunCommand("fs " + QuoteArgument(App.loginViewModel.Target) + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text)).ExitStatus != 0)
+							{
+								throw new Exception();
+							}
 							ToastConfig toastConfig = new ToastConfig(global::quarovik.Languages.Localize.Deleted);
 							toastConfig.Duration = TimeSpan.FromSeconds(5.0);
 							UserDialogs.Instance.Toast(toastConfig);
 						}
 						catch
 						{
+							await DisplayAlert("Error", Constants.ALERT_ERROR, "Ok");
 						}
 					}
 				}
@@ -167,7 +171,11 @@ namespace quarovik.Views
 				if (await DisplayAlert(global::quarovik.Languages.Localize.Delete, Localize.sureToDelete, global::quarovik.Languages.Localize.Yes, global::quarovik.Languages.Localize.No))
 				{
 					string path = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
-					App.sshconnection.RunCommand("fs " + App.loginViewModel.Target + " delete " + QuoteArgument(path));
+					if (App.sshconnection.RunCommand("fs " + QuoteArgument(App.loginViewModel.Target) + " delete " + QuoteArgument(path)).ExitStatus != 0)
+					{
+						await DisplayAlert("Error", Constants.ALERT_ERROR, "Ok");
+						return;
+					}
 					ToastConfig toastConfig = new ToastConfig(global::quarovik.Languages.Localize.Deleted);
 					toastConfig.Duration = TimeSpan.FromSeconds(5.0);
 					UserDialogs.Instance.Toast(toastConfig);
@@ -181,13 +189,17 @@ namespace quarovik.Views
 					try
 					{
 						string filepath = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
-						App.sshconnection.RunCommand("fs " + App.loginViewModel.Target + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text));
+						if (App.sshconnection.RunCommand("fs " + QuoteArgument(App.loginViewModel.Target) + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text)).ExitStatus != 0)
+						{
+							throw new Exception();
+						}
 						ToastConfig toastConfig = new ToastConfig(global::quarovik.Languages.Localize.Deleted);
 						toastConfig.Duration = TimeSpan.FromSeconds(5.0);
 						UserDialogs.Instance.Toast(toastConfig);
 					}
 					catch
 					{
+						await DisplayAlert("Error", Constants.ALERT_ERROR, "Ok");
 					}
 				}
 			}
