@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -48,6 +49,36 @@ namespace quarovik.Tests
             var screen = Restart();
 
             Assert.Contains("entry #Password: " + new string('*', Password.Length), screen);
+        }
+
+        [Fact]
+        public void RememberMeTickedAfterThePasswordLogsIn()
+        {
+            Phone.Do("type Email " + User);
+            Phone.Do("type Password " + Password);
+            Phone.Do("check CheckRememberMe");
+            Phone.Do("type Server 127.0.0.1");
+
+            var screen = Phone.Do("tap Login");
+
+            Assert.Contains("== TargetPage", screen);
+        }
+
+        [Fact]
+        public void ACommaDecimalLocaleReadsTheGatewayVersion()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                var screen = Login();
+
+                Assert.Contains("== TargetPage", screen);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
         }
 
         [Fact]

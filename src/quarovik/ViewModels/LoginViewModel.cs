@@ -3,6 +3,8 @@ namespace quarovik.ViewModels
     using System;
     using System.ComponentModel;
     using System.Diagnostics;
+    using System.Globalization;
+    using System.Threading.Tasks;
     using System.Windows.Input;
     using Acr.UserDialogs;
     using Renci.SshNet;
@@ -36,7 +38,7 @@ namespace quarovik.ViewModels
             {
                 try
                 {
-                    GetDatauserName();
+                    GetDatauserName().Wait();
                 }
                 catch (Exception e)
                 {
@@ -73,7 +75,7 @@ namespace quarovik.ViewModels
                 {
                     if (this.RememberMe)
                     {
-                        this.GetDatapassWord();
+                        this.GetDatapassWord().Wait();
                     }
                 }
                 catch
@@ -112,7 +114,7 @@ namespace quarovik.ViewModels
             {
                 try
                 {
-                    this.GetHost();
+                    this.GetHost().Wait();
                 }
                 catch
                 {
@@ -145,7 +147,7 @@ namespace quarovik.ViewModels
             {
                 try
                 {
-                    this.GetGatewayName();
+                    this.GetGatewayName().Wait();
                 }
                 catch
                 {
@@ -180,7 +182,7 @@ namespace quarovik.ViewModels
             {
                 try
                 {
-                    this.GetGWFirstLogin();
+                    this.GetGWFirstLogin().Wait();
                 }
                 catch
                 {
@@ -202,14 +204,14 @@ namespace quarovik.ViewModels
                 {
                 }
 
-                this.PropertyChanged(this, new PropertyChangedEventArgs("gwFirstLogin"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("GWFirstLogin"));
 
             }
         }
 
-        public async void getRememberMe()
+        public async Task getRememberMe()
         {
-            string token = await SecureStorage.GetAsync("rememberMe");
+            string token = await SecureStorage.GetAsync("rememberMe").ConfigureAwait(false);
             if (token != null)
             {
                 this.rememberMe = bool.Parse(token.ToString());
@@ -223,7 +225,7 @@ namespace quarovik.ViewModels
             {
                 try
                 {
-                    this.getRememberMe();
+                    this.getRememberMe().Wait();
                 }
                 catch (Exception e)
                 {
@@ -237,6 +239,10 @@ namespace quarovik.ViewModels
                 try
                 {
                     SecureStorage.SetAsync("rememberMe", this.rememberMe.ToString());
+                    if (this.rememberMe)
+                    {
+                        SecureStorage.SetAsync("password", this.password);
+                    }
                 }
 
                 catch (Exception e)
@@ -353,9 +359,9 @@ namespace quarovik.ViewModels
 
 
 
-        public async void GetDatauserName()
+        public async Task GetDatauserName()
         {
-            string token = await SecureStorage.GetAsync("userName");
+            string token = await SecureStorage.GetAsync("userName").ConfigureAwait(false);
             if (token != null)
             {
                 this.user = token.ToString();
@@ -372,9 +378,9 @@ namespace quarovik.ViewModels
 
 
 
-        public async void GetHost()
+        public async Task GetHost()
         {
-            string token = await SecureStorage.GetAsync("host");
+            string token = await SecureStorage.GetAsync("host").ConfigureAwait(false);
             if (token != null)
             {
                 this.host = token.ToString();
@@ -391,9 +397,9 @@ namespace quarovik.ViewModels
 
 
 
-        public async void GetDatapassWord()
+        public async Task GetDatapassWord()
         {
-            string token = await SecureStorage.GetAsync("password");
+            string token = await SecureStorage.GetAsync("password").ConfigureAwait(false);
             if (token != null)
             {
                 this.password = token.ToString();
@@ -407,9 +413,9 @@ namespace quarovik.ViewModels
 
 
 
-        public async void GetGatewayName()
+        public async Task GetGatewayName()
         {
-            string token = await SecureStorage.GetAsync("gatewayName");
+            string token = await SecureStorage.GetAsync("gatewayName").ConfigureAwait(false);
             if (token != null)
             {
                 this.gatewayName = token.ToString();
@@ -422,9 +428,9 @@ namespace quarovik.ViewModels
         }
 
 
-        public async void GetGWFirstLogin()
+        public async Task GetGWFirstLogin()
         {
-            string token = await SecureStorage.GetAsync("gwFirstLogin");
+            string token = await SecureStorage.GetAsync("gwFirstLogin").ConfigureAwait(false);
             if (token != null)
             {
                 this.gwFirstLogin = DateTime.Parse(token);
@@ -477,7 +483,17 @@ namespace quarovik.ViewModels
 
                 // Creates attempt to connect to ip
                 sshclient.KeepAliveInterval = new TimeSpan(0, 0, 25);
-                sshclient.Connect();
+                try
+                {
+                    sshclient.Connect();
+                }
+                catch
+                {
+                    sshclient.Dispose();
+                    throw;
+                }
+
+                App.sshconnection?.Dispose();
                 App.sshconnection = sshclient;
                 tmr.Stop();
 
@@ -531,7 +547,7 @@ namespace quarovik.ViewModels
                     // This is for gateways for versions 5.1 and greater.
                     if (osVersion != "" && osVersion != null)
                     {
-                        if (double.Parse(osVersion) >= 5.1)
+                        if (double.Parse(osVersion, CultureInfo.InvariantCulture) >= 5.1)
                         {
                             if (this.newGW)
                             {
