@@ -76,6 +76,7 @@ namespace quarovik
                 {
                     sshconnection.Disconnect();
                 }
+                sshconnection.Dispose();
                 sshconnection = null;
             }            
             resumestring = true;
@@ -109,7 +110,15 @@ namespace quarovik
 
                         // Set the interval to 25 seconds
                         client.KeepAliveInterval = new TimeSpan(0, 0, 25);
-                        client.Connect();
+                        try
+                        {
+                            client.Connect();
+                        }
+                        catch
+                        {
+                            client.Dispose();
+                            throw;
+                        }
 
                         App.sshconnection = client;
                     }
@@ -117,12 +126,13 @@ namespace quarovik
             }
             catch (Exception ex)
             {
+                await Current.MainPage.DisplayAlert("Error", $@"Check Connection, and try again.", "Ok");
             }
         }
         
-        public static async void GetWMI()
+        public static async Task GetWMI()
         {
-            string wmi = await SecureStorage.GetAsync("wmi");
+            string wmi = await SecureStorage.GetAsync("wmi").ConfigureAwait(false);
             if (wmi != null)
             {
                 if (wmi == string.Empty)
@@ -141,7 +151,7 @@ namespace quarovik
             {
                 try
                 {
-                    GetWMI();
+                    GetWMI().Wait();
                 }
                 catch { }
 
