@@ -59,9 +59,9 @@ namespace TargetStorage
 				if (json != null)
 				{
 					ObservableCollection<TargetItem> loaded = JsonConvert.DeserializeObject<ObservableCollection<TargetItem>>(json);
-					// Assigns the field directly, so no change notification is raised for the
+					// Assigns through the property, so its change notification is raised for the
 					// replaced list.
-					this.targets = loaded;
+					this.TheTargets = loaded;
 				}
 			}
 			catch (Exception)
