@@ -16,7 +16,7 @@ namespace quarovik.Services
         /// dates, when set, bound the time created; filter is a condition on the entry's Level, Id
         /// and Message. Empty when the query fails.
         /// </summary>
-        public static List<EventLogModel> GetElogs(String product, String endDate, String startDate, String logName, String filter, int from, int to)
+        public static List<EventLogModel> GetElogs(String target, String endDate, String startDate, String logName, String filter, int from, int to)
         {
             List<EventLogModel> elogs = new List<EventLogModel>();
             string where = "$true";
@@ -35,11 +35,11 @@ namespace quarovik.Services
                 {
                     if (App.loginViewModel.isWMI)
                     {
-                        result = App.sshconnection.RunCommand("Get-WmiObject -Computer '" + EscapeSingleQuotes(product) + "' -Class Win32_NTLogEvent -Filter \"Logfile='" + EscapeSingleQuotes(logName) + "' AND RecordNumber > " + from + " AND RecordNumber < " + to + "\" | Select @{n='RecordId';e={$_.RecordNumber}},@{n='Level';e={@('','Error','Warning','Information','Audit Success','Audit Failure')[$_.EventType]}},@{n='Id';e={$_.EventCode}},@{n='Time';e={$_.ConvertToDateTime($_.TimeGenerated)}},@{n='Provider';e={$_.SourceName}},@{n='Message';e={$_.Message}}" + output);
+                        result = App.sshconnection.RunCommand("Get-WmiObject -Computer '" + EscapeSingleQuotes(target) + "' -Class Win32_NTLogEvent -Filter \"Logfile='" + EscapeSingleQuotes(logName) + "' AND RecordNumber > " + from + " AND RecordNumber < " + to + "\" | Select @{n='RecordId';e={$_.RecordNumber}},@{n='Level';e={@('','Error','Warning','Information','Audit Success','Audit Failure')[$_.EventType]}},@{n='Id';e={$_.EventCode}},@{n='Time';e={$_.ConvertToDateTime($_.TimeGenerated)}},@{n='Provider';e={$_.SourceName}},@{n='Message';e={$_.Message}}" + output);
                     }
                     else
                     {
-                        result = App.sshconnection.RunCommand("Get-WinEvent -ComputerName '" + EscapeSingleQuotes(product) + "' -LogName '" + EscapeSingleQuotes(logName) + "' -FilterXPath \"*[System[EventRecordID > " + from + " and EventRecordID < " + to + "]]\" -ErrorAction SilentlyContinue | Select @{n='RecordId';e={$_.RecordId}},@{n='Level';e={$a = $_.KeywordsDisplayNames -match 'Audit'; if ($a) {$a[0]} else {$_.LevelDisplayName}}},@{n='Id';e={$_.Id}},@{n='Time';e={$_.TimeCreated}},@{n='Provider';e={$_.ProviderName}},@{n='Message';e={$_.Message}}" + output);
+                        result = App.sshconnection.RunCommand("Get-WinEvent -ComputerName '" + EscapeSingleQuotes(target) + "' -LogName '" + EscapeSingleQuotes(logName) + "' -FilterXPath \"*[System[EventRecordID > " + from + " and EventRecordID < " + to + "]]\" -ErrorAction SilentlyContinue | Select @{n='RecordId';e={$_.RecordId}},@{n='Level';e={$a = $_.KeywordsDisplayNames -match 'Audit'; if ($a) {$a[0]} else {$_.LevelDisplayName}}},@{n='Id';e={$_.Id}},@{n='Time';e={$_.TimeCreated}},@{n='Provider';e={$_.ProviderName}},@{n='Message';e={$_.Message}}" + output);
                     }
 
                     if (result.ExitStatus != 0)
@@ -86,7 +86,7 @@ namespace quarovik.Services
         /// <summary>
         /// The message of the current target's entry recordId in logName; empty when it is not found.
         /// </summary>
-        public static String GetEntityInstanceFields(String recordId, String logName)
+        public static String GetEntryMessage(String recordId, String logName)
         {
             int id = int.Parse(recordId);
             List<EventLogModel> elogs = GetElogs(new ProductsViewModel().productNumberPro, null, null, logName, null, id - 1, id + 1);

@@ -297,7 +297,7 @@ namespace quarovik.ViewModels
         /// </summary>
         public String GetEntityInstanceFields(String recordId, String logName)
         {
-            return DL.GetEntityInstanceFields(recordId, logName);
+            return DL.GetEntryMessage(recordId, logName);
         }
 
 
