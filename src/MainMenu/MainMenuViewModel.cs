@@ -25,12 +25,12 @@ namespace MainMenu
 			}
 		}
 
-		public void loadHomedata() {
+		public void LoadMenuItems() {
 			this.MenuItems = new List<HomeModel>();
 			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTPROCESSES, Action = "ProcessList" , Image = "icon_ps.png"});
 			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTSERVICES, Action = "ServiceList" , Image = "icon_service.png"});
 			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTDRIVE, Action = "DriveList" , Image = "icon_hd.png"});
-			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTEVENTLOGS, Action = "NetworkadapterList" , Image = "icon_log.png"});
+			this.MenuItems.Add(new HomeModel() {MenuName = Constants.LISTEVENTLOGS, Action = "EventLogList" , Image = "icon_log.png"});
 			this.MenuItems.Add(new HomeModel() {MenuName = Constants.SYSTEMINFO, Action = "SystemInfoList" , Image = "icon_info.png"});
 			this.MenuItems.Add(new HomeModel() {MenuName = Constants.PERFMON, Action = "PerfmonList" , Image = "icon_perf.png"});
 			this.MenuItems.Add(new HomeModel() {MenuName = Constants.NETWORKTOOLS, Action = "TcpipList" , Image = "icon_net.png"});

@@ -21,7 +21,7 @@ namespace quarovik
             // The menu is open on first show because the detail starts as an empty placeholder
             // page.
             this.IsPresented = true;
-            this._page.LstMenuItem.ItemSelected += OnMenuItemSelected;
+            this.menuPage.LstMenuItem.ItemSelected += OnMenuItemSelected;
             NavigationPage.SetHasNavigationBar(this, false);
         }
 
@@ -37,16 +37,16 @@ namespace quarovik
         /// <summary>
         /// Opens the page that belongs to the selected menu item.
         /// </summary>
-        private async void OnMenuItemSelected(object e, SelectedItemChangedEventArgs i)
+        private async void OnMenuItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // Clearing the selection below raises this event again with a null item, which must
             // return here.
-            if (i.SelectedItem == null)
+            if (e.SelectedItem == null)
                 return;
 
-            var item = (HomeModel)i.SelectedItem;
+            var item = (HomeModel)e.SelectedItem;
             // Resetting the selection lets the same menu item be tapped again and fire the event.
-            this._page.LstMenuItem.SelectedItem = null;
+            this.menuPage.LstMenuItem.SelectedItem = null;
 
             switch (item.Action)
             {
@@ -80,7 +80,7 @@ namespace quarovik
                     }
                     break;
 
-                case "NetworkadapterList":
+                case "EventLogList":
                     using (UserDialogs.Instance.Loading("Loading", null, null, true))
                     {
                         await Task.Delay(100);

@@ -17,7 +17,7 @@ namespace quarovik.Views
             InitializeComponent();
 
             viewModel = new MainMenuViewModel();
-            viewModel.loadHomedata();
+            viewModel.LoadMenuItems();
             BindingContext = viewModel;
             // The list reads the view model's menu items directly and does not go through the
             // binding context.
