@@ -16,7 +16,7 @@ namespace quarovik
     {
         public static SshClient sshconnection;
         public static LoginViewModel loginViewModel;
-        public static bool resumestring;
+        public static bool sessionEnded;
         public static int numOfTargets = 1;
         public static string isPurchased = "";
         public static bool demoVersion = false;
@@ -48,7 +48,7 @@ namespace quarovik
             {
                 MainPage = new MainPage();
             }
-            resumestring = false;
+            sessionEnded = false;
         }
 
         protected override void OnSleep()
@@ -79,7 +79,7 @@ namespace quarovik
                 sshconnection.Dispose();
                 sshconnection = null;
             }            
-            resumestring = true;
+            sessionEnded = true;
             loginViewModel = null;            
             demoVersion = false;
             Current.MainPage = new NavigationPage(new LoginPage());

@@ -214,7 +214,7 @@ namespace quarovik.ViewModels
             string token = await SecureStorage.GetAsync("rememberMe").ConfigureAwait(false);
             if (token != null)
             {
-                this.rememberMe = bool.Parse(token.ToString());
+                this.rememberMe = bool.Parse(token);
             }
         }
 
@@ -252,18 +252,18 @@ namespace quarovik.ViewModels
             }
         }
 
-        private bool onResumeString;
-        public bool OnResumeString
+        private bool sessionEnded;
+        public bool SessionEnded
         {
             get
             {
-                return this.onResumeString;
+                return this.sessionEnded;
             }
 
             set
             {
-                this.onResumeString = value;
-                this.PropertyChanged(this, new PropertyChangedEventArgs("OnResumeString"));
+                this.sessionEnded = value;
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SessionEnded"));
             }
         }
 
@@ -300,18 +300,18 @@ namespace quarovik.ViewModels
             }
         }
 
-        private string tempUserName;
+        private string userDisplayName;
 
         public string displayUserName
         {
             get
             {
-                return this.tempUserName;
+                return this.userDisplayName;
             }
 
             set
             {
-                this.tempUserName = value;
+                this.userDisplayName = value;
             }
         }
 
@@ -364,7 +364,7 @@ namespace quarovik.ViewModels
             string token = await SecureStorage.GetAsync("userName").ConfigureAwait(false);
             if (token != null)
             {
-                this.user = token.ToString();
+                this.user = token;
             }
 
             else
@@ -383,7 +383,7 @@ namespace quarovik.ViewModels
             string token = await SecureStorage.GetAsync("host").ConfigureAwait(false);
             if (token != null)
             {
-                this.host = token.ToString();
+                this.host = token;
             }
 
             else
@@ -402,7 +402,7 @@ namespace quarovik.ViewModels
             string token = await SecureStorage.GetAsync("password").ConfigureAwait(false);
             if (token != null)
             {
-                this.password = token.ToString();
+                this.password = token;
             }
 
             else
@@ -418,7 +418,7 @@ namespace quarovik.ViewModels
             string token = await SecureStorage.GetAsync("gatewayName").ConfigureAwait(false);
             if (token != null)
             {
-                this.gatewayName = token.ToString();
+                this.gatewayName = token;
             }
 
             else
@@ -478,7 +478,7 @@ namespace quarovik.ViewModels
                     });
                 // Stopwatch object, used to calculate time to attempt connection.
                 Stopwatch tmr = new Stopwatch();
-                sshclient.HostKeyReceived += this.HandleKeyDelegate;
+                sshclient.HostKeyReceived += this.OnHostKeyReceived;
                 tmr.Start();
 
                 // Creates attempt to connect to ip
@@ -506,11 +506,11 @@ namespace quarovik.ViewModels
                 SshCommand sshCmd = App.sshconnection.RunCommand(@"oi32; oi64; oi | findstr /i /d /s gateway | findstr /i /l /c:SSIGW | Choice /C:46 /m ""The system detected WMI Object.""");
                 tmr.Stop();
                 Console.WriteLine(@"returns information extract time:" + tmr.Elapsed.TotalSeconds.ToString());
-                string[] s = sshCmd.Result.Trim(new char[] { '\r', '\n' }).Split('\n');
-                string gatewayName = s[0].Trim(new char[] { '\r', '\n' });
-                string displayName = s[1].Trim(new char[] { '\r', '\n' });
-                string osVersion = s[2].Trim(new char[] { '\r', '\n' });
-                string wmiCheck = s[3].Trim(new char[] { '\r', '\n' }); ;
+                string[] lines = sshCmd.Result.Trim(new char[] { '\r', '\n' }).Split('\n');
+                string gatewayName = lines[0].Trim(new char[] { '\r', '\n' });
+                string displayName = lines[1].Trim(new char[] { '\r', '\n' });
+                string osVersion = lines[2].Trim(new char[] { '\r', '\n' });
+                string wmiCheck = lines[3].Trim(new char[] { '\r', '\n' }); ;
                 this.newGW = false;
 
                 if (this.GatewayName.ToLower() != gatewayName.ToLower())
@@ -593,11 +593,11 @@ namespace quarovik.ViewModels
             }
         }
 
-        private void HandleKeyDelegate(object sender, Renci.SshNet.Common.HostKeyEventArgs e)
+        private void OnHostKeyReceived(object sender, Renci.SshNet.Common.HostKeyEventArgs e)
         {
-            string fingerPrintString = e.HostKeyName;
+            string hostKeyName = e.HostKeyName;
             string fingerPrint = BitConverter.ToString(e.FingerPrint);
-            this.sshFingerPrint = fingerPrintString + @" " + fingerPrint;
+            this.sshFingerPrint = hostKeyName + @" " + fingerPrint;
         }
     }
 }

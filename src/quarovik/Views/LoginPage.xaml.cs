@@ -33,8 +33,8 @@ namespace quarovik.Views
         {
             base.OnAppearing();
 
-            // Drives the "session has ended" notice through the OnResumeString binding.
-            viewModel.OnResumeString = App.resumestring;
+            // Drives the "session has ended" notice through the SessionEnded binding.
+            viewModel.SessionEnded = App.sessionEnded;
         }
 
         private async void Login_OnClicked(object sender, EventArgs e)
@@ -51,7 +51,7 @@ namespace quarovik.Views
                 if(App.loginViewModel != null)
                 {
                     Application.Current.MainPage = new NavigationPage(new TargetPage());
-                    App.resumestring = false;
+                    App.sessionEnded = false;
                 }
             }
             
@@ -72,7 +72,7 @@ namespace quarovik.Views
             Navigation.PushAsync(new WebPages("https://quarovik.net/session_recording"));
         }
 
-        void HandleTapped2(object sender, EventArgs e)
+        void OnRememberMeTapped(object sender, EventArgs e)
         {
             // Tapping the label toggles the checkbox, which raises CheckedChanged and so updates
             // RememberMe.
