@@ -32,22 +32,21 @@ namespace quarovik.Views
             // The fingerprint is copied only when the login view model exists. Otherwise the label
             // keeps its XAML text "SSH Fingerprint".
             if (App.loginViewModel != null)
-                label2.Text = App.loginViewModel.sshFingerPrint;
+                fingerprintLabel.Text = App.loginViewModel.sshFingerPrint;
 
-            // The label named sshFingerPrint shows the plan, and label2 shows the fingerprint. Any
-            // plan code not matched here, including null, shows the 200MB / Month default.
+            // Any plan code not matched here, including null, shows the 200MB / Month default.
             if (App.isPurchasedComplete == "one_g")
-                sshFingerPrint.Text = "1GB / Month";
+                planLabel.Text = "1GB / Month";
             else if (App.isPurchasedComplete == "onet_sixm")
-                sshFingerPrint.Text = "1GB / 6Months";
+                planLabel.Text = "1GB / 6Months";
             else if (App.isPurchasedComplete == "five_m")
-                sshFingerPrint.Text = "5GB / Month";
+                planLabel.Text = "5GB / Month";
             else if (App.isPurchasedComplete == "fivet_sixm")
-                sshFingerPrint.Text = "5GB / 6Months";
+                planLabel.Text = "5GB / 6Months";
             else if (App.isPurchasedComplete == "tent_sixm")
-                sshFingerPrint.Text = "10GB / 6Months";
+                planLabel.Text = "10GB / 6Months";
             else
-                sshFingerPrint.Text = "200MB / Month";
+                planLabel.Text = "200MB / Month";
         }
         #endregion
 
@@ -115,7 +114,7 @@ namespace quarovik.Views
         /// <summary>
         /// Search the store
         /// </summary>
-        private async void OnRateClicked1(object sender, EventArgs e)
+        private async void OnRateInStoreClicked(object sender, EventArgs e)
         {
             // This uses the same per-platform identifiers as OnRateClicked, so a change to either
             // id must be repeated in all three handlers.
@@ -161,31 +160,31 @@ namespace quarovik.Views
         /// </summary>
         private async void OnReportProblemSelected(object sender, EventArgs e)
         {
-            var recepients = new List<string>();
-            recepients.Add("feedback@support.example");
+            var recipients = new List<string>();
+            recipients.Add("feedback@support.example");
 
-            string username = "Ver. " + VersionTracking.CurrentVersion;
+            string body = "Ver. " + VersionTracking.CurrentVersion;
             // This mapping must stay in step with the one in the constructor. Only the label text
             // differs, with no spaces around the slash. An unknown or null plan code falls back to
             // 200MB/Month.
             if (App.isPurchasedComplete == "one_g")
-                username += " (1GB/Month)";
+                body += " (1GB/Month)";
             else if (App.isPurchasedComplete == "onet_sixm")
-                username += " (1GB/6Months)";
+                body += " (1GB/6Months)";
             else if (App.isPurchasedComplete == "five_m")
-                username += " (5GB/Month)";
+                body += " (5GB/Month)";
             else if (App.isPurchasedComplete == "fivet_sixm")
-                username += " (5GB/6Months)";
+                body += " (5GB/6Months)";
             else if (App.isPurchasedComplete == "tent_sixm")
-                username += " (10GB/6Months)";
+                body += " (10GB/6Months)";
             else
-                username += " (200MB/Month)";
+                body += " (200MB/Month)";
 
             // The trailing CRLF starts the user's own text on a new line below the version and
             // plan header.
-            username += " send feedbacks as below: \r\n";
+            body += " send feedbacks as below: \r\n";
 
-            await SendEmail("Symevia Feedback", username, recepients);
+            await SendEmail("Symevia Feedback", body, recipients);
         }
 
         public async Task SendEmail(string subject, string body, List<string> recipients)
