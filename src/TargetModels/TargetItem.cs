@@ -11,14 +11,14 @@ namespace TargetModels
 		/// Adds a handler without a lock: retries the combine until no other thread swapped the
 		/// delegate between the read and the exchange.
 		/// </summary>
-		public void AddPropertyChanged(PropertyChangedEventHandler e)
+		public void AddPropertyChanged(PropertyChangedEventHandler handler)
 		{
 			PropertyChangedEventHandler current = propertyChanged;
 			PropertyChangedEventHandler previous;
 			do
 			{
 				previous = current;
-				PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, e);
+				PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, handler);
 				current = Interlocked.CompareExchange(ref propertyChanged, combined, previous);
 			}
 			while (current != previous);
@@ -27,14 +27,14 @@ namespace TargetModels
 		/// Lock-free removal by the same retry rule; removing an absent handler leaves the list
 		/// unchanged.
 		/// </summary>
-		public void RemovePropertyChanged(PropertyChangedEventHandler e)
+		public void RemovePropertyChanged(PropertyChangedEventHandler handler)
 		{
 			PropertyChangedEventHandler current = propertyChanged;
 			PropertyChangedEventHandler previous;
 			do
 			{
 				previous = current;
-				PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(previous, e);
+				PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(previous, handler);
 				current = Interlocked.CompareExchange(ref propertyChanged, remaining, previous);
 			}
 			while (current != previous);
@@ -54,9 +54,9 @@ namespace TargetModels
 		{
 			return isReady;
 		}
-		public void SetIsReady(bool e)
+		public void SetIsReady(bool value)
 		{
-			isReady = e;
+			isReady = value;
 		}
 		public Color ColorWINRM
 		{
@@ -80,17 +80,17 @@ namespace TargetModels
 		{
 			return timestamp;
 		}
-		public void SetTimestamp(System.DateTime e)
+		public void SetTimestamp(System.DateTime value)
 		{
-			timestamp = e;
+			timestamp = value;
 		}
 		public int GetCounter()
 		{
 			return counter;
 		}
-		public void SetCounter(int e)
+		public void SetCounter(int value)
 		{
-			counter = e;
+			counter = value;
 		}
 		/// <summary>
 		/// Starts as a no-op delegate so setters can invoke it with no subscribers.

@@ -14,26 +14,26 @@ namespace TargetStorage
 		/// Lock-free subscribe: repeats until the compare-exchange sees the same delegate it
 		/// combined from.
 		/// </summary>
-		public void AddPropertyChanged(PropertyChangedEventHandler e)
+		public void AddPropertyChanged(PropertyChangedEventHandler handler)
 		{
 			PropertyChangedEventHandler current = propertyChanged;
 			PropertyChangedEventHandler previous;
 			do
 			{
 				previous = current;
-				PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, e);
+				PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, handler);
 				current = Interlocked.CompareExchange(ref propertyChanged, combined, previous);
 			}
 			while (current != previous);
 		}
-		public void RemovePropertyChanged(PropertyChangedEventHandler e)
+		public void RemovePropertyChanged(PropertyChangedEventHandler handler)
 		{
 			PropertyChangedEventHandler current = propertyChanged;
 			PropertyChangedEventHandler previous;
 			do
 			{
 				previous = current;
-				PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(previous, e);
+				PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)Delegate.Remove(previous, handler);
 				current = Interlocked.CompareExchange(ref propertyChanged, remaining, previous);
 			}
 			while (current != previous);
