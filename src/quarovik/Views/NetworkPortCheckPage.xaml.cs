@@ -7,7 +7,7 @@ namespace quarovik.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NetworkPortCheckPage : ContentPage
     {
-        FilesystemViewModel portService;
+        PortCheckViewModel portService;
 
         public NetworkPortCheckPage(string category, string hostaddress, string port)
         {
@@ -16,10 +16,10 @@ namespace quarovik.Views
             // The title is the logged-in target, not the checked host or port.
             Title = App.loginViewModel.Target;
 
-            portService = new FilesystemViewModel();
+            portService = new PortCheckViewModel();
             // The check starts before BindingContext is assigned, so the RESULT label picks up
             // whatever the view model holds at binding time.
-            portService.ProbeFilesystems(hostaddress, port);
+            portService.ProbePort(hostaddress, port);
 
             BindingContext = portService;
             NavigationPage.SetBackButtonTitle(this, NetworkToolsListPage.GetString("100081"));

@@ -8,29 +8,29 @@ namespace quarovik.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NetworkTracertPage : ContentPage
     {
-        DiskUsageViewModel viewModel;
+        TracertViewModel viewModel;
         public NetworkTracertPage(string category, string hostaddress)
         {
 
             InitializeComponent();
             // The title shows the currently managed server.
             Title = App.loginViewModel.Target;
-            viewModel = new DiskUsageViewModel();
+            viewModel = new TracertViewModel();
             // The hostaddress argument goes to the load; category is not used here.
-            viewModel.LoadFilesystems(hostaddress);
+            viewModel.TraceRoute(hostaddress);
             BindingContext = viewModel;
 
             NavigationPage.SetBackButtonTitle(this, "Back");
             // Assigning ItemsSource directly replaces the XAML binding, so the list shows this
-            // view model's Filesystems collection regardless of later BindingContext changes.
-            MyListView.ItemsSource = viewModel.Filesystems;
+            // view model's Hops collection regardless of later BindingContext changes.
+            hopList.ItemsSource = viewModel.Hops;
 
         }
 
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            this.MyListView.SelectedItem = new JobStatus();
+            this.hopList.SelectedItem = new JobStatus();
         }
     }
 }

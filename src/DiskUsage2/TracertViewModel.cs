@@ -9,20 +9,20 @@ namespace DiskUsage2
 	/// <summary>
 	/// Traces the route from the target to a host through the SSH connection; one row a hop.
 	/// </summary>
-	class DiskUsageViewModel : INotifyPropertyChanged
+	class TracertViewModel : INotifyPropertyChanged
 	{
 		public event PropertyChangedEventHandler PropertyChanged = delegate { };
 
-		List<JobStatus> filesystems;
-		public List<JobStatus> Filesystems {
-			get { return filesystems; }
+		List<JobStatus> hops;
+		public List<JobStatus> Hops {
+			get { return hops; }
 			set {
-				filesystems = value;
-				PropertyChanged (this, new PropertyChangedEventArgs ("Filesystems"));
+				hops = value;
+				PropertyChanged (this, new PropertyChangedEventArgs ("Hops"));
 			}
 		}
 
-		public void LoadFilesystems (string host)
+		public void TraceRoute (string host)
 		{
 			string probe = "ssh " + quarovik.App.loginViewModel.Target + " tracert -d '" + host.Replace("'", "'\\''") + "'";
 			SshCommand cmd = RemoteCommands.CommandViewModel.RunProbe(probe);
@@ -32,15 +32,15 @@ namespace DiskUsage2
 
 			// Two header lines (the route's target, a blank line), then one line a hop.
 			string[] lines = cmd.Result.Trim('\r', '\n').Split('\n');
-			List<JobStatus> hops = new List<JobStatus>();
+			List<JobStatus> rows = new List<JobStatus>();
 			for (int i = 2; i < lines.Length; i++) {
 				if (lines[i].Trim() != "") {
 					JobStatus hop = new JobStatus();
 					hop.Status = lines[i].Trim();
-					hops.Add(hop);
+					rows.Add(hop);
 				}
 			}
-			Filesystems = hops;
+			Hops = rows;
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace FilesystemViews
 	/// <summary>
 	/// Tests from the target whether a host answers on a TCP port, through the SSH connection.
 	/// </summary>
-	class FilesystemViewModel : INotifyPropertyChanged
+	class PortCheckViewModel : INotifyPropertyChanged
 	{
 		public event PropertyChangedEventHandler PropertyChanged = delegate { };
 
@@ -21,7 +21,7 @@ namespace FilesystemViews
 			}
 		}
 
-		public void ProbeFilesystems (string host, string port)
+		public void ProbePort (string host, string port)
 		{
 			string probe = "ssh " + quarovik.App.loginViewModel.Target + " powershell Test-NetConnection '" + host.Replace("'", "'\\''") + "' -Port '" + port.Replace("'", "'\\''") + "' -InformationLevel Quiet";
 			SshCommand cmd = RemoteCommands.CommandViewModel.RunProbe(probe);
