@@ -20,8 +20,8 @@ namespace NetworkConnections
         #region private
 
         private string _time;
-        private List<NetworkConnection> _filesystems;
-        private bool _hasNoProcess;
+        private List<NetworkConnection> _connections;
+        private bool _hasNoConnections;
 
         #endregion
 
@@ -39,19 +39,19 @@ namespace NetworkConnections
 
         public string Time { get { return _time; } set { _time = value; PropertyChanged(this, new PropertyChangedEventArgs("Time")); } }
         /// <summary>
-        /// Setting the list also recomputes HasNoProcess, so a null or empty list shows the empty
+        /// Setting the list also recomputes HasNoConnections, so a null or empty list shows the empty
         /// state.
         /// </summary>
-        public List<NetworkConnection> Filesystems { get { return _filesystems; } set { _filesystems = value; HasNoProcess = _filesystems == null || _filesystems.Count == 0; PropertyChanged(this, new PropertyChangedEventArgs("Filesystems")); } }
+        public List<NetworkConnection> Connections { get { return _connections; } set { _connections = value; HasNoConnections = _connections == null || _connections.Count == 0; PropertyChanged(this, new PropertyChangedEventArgs("Connections")); } }
 
-        public bool HasNoProcess
+        public bool HasNoConnections
         {
-            get { return _hasNoProcess; }
+            get { return _hasNoConnections; }
 
             set
             {
-                _hasNoProcess = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("HasNoProcess"));
+                _hasNoConnections = value;
+                PropertyChanged(this, new PropertyChangedEventArgs("HasNoConnections"));
             }
         }
         #endregion
@@ -101,8 +101,8 @@ namespace NetworkConnections
                 // empty last row.
                 string[] splitResult = commandNetstat.Result.Trim('\r', '\n').Split('\n');
 
-                var network = new List<NetworkConnection>();
-                // With two lines or fewer, Filesystems is not assigned and the previous list
+                var connections = new List<NetworkConnection>();
+                // With two lines or fewer, Connections is not assigned and the previous list
                 // remains.
                 if (splitResult.Length > 2)
                 {
@@ -125,34 +125,34 @@ namespace NetworkConnections
                             // Each row needs at least seven whitespace-separated fields. A shorter
                             // row throws IndexOutOfRangeException, which aborts the whole refresh
                             // rather than skipping the row.
-                            var wk = Regex.Split(line, @"\s+");
-                            if (wk.Length != 0)
+                            var fields = Regex.Split(line, @"\s+");
+                            if (fields.Length != 0)
                             {
-                                LocalAddress = wk[0].Trim();
-                                LocalPort = wk[1].Trim();
-                                RemoteAddress = wk[2].Trim();
-                                RemotePort = wk[3].Trim();
-                                State = wk[4].Trim();
-                                AppliedSetting = wk[5].Trim();
-                                OwningProcess = wk[6].Trim();
+                                LocalAddress = fields[0].Trim();
+                                LocalPort = fields[1].Trim();
+                                RemoteAddress = fields[2].Trim();
+                                RemotePort = fields[3].Trim();
+                                State = fields[4].Trim();
+                                AppliedSetting = fields[5].Trim();
+                                OwningProcess = fields[6].Trim();
 
 
-                                var proc = new NetworkConnection();
-                                proc.LocalAddress = LocalAddress;
-                                proc.LocalPort = LocalPort;
-                                proc.RemoteAddress = RemoteAddress;
-                                proc.RemotePort = RemotePort;
-                                proc.State = State;
-                                proc.AppliedSetting = AppliedSetting;
-                                proc.OwningProcess = OwningProcess;
-                                network.Add(proc);
+                                var connection = new NetworkConnection();
+                                connection.LocalAddress = LocalAddress;
+                                connection.LocalPort = LocalPort;
+                                connection.RemoteAddress = RemoteAddress;
+                                connection.RemotePort = RemotePort;
+                                connection.State = State;
+                                connection.AppliedSetting = AppliedSetting;
+                                connection.OwningProcess = OwningProcess;
+                                connections.Add(connection);
                             }
                         }
                     }
 
                     // The list is assigned once, after all rows are parsed, so bindings update a
                     // single time.
-                    Filesystems = network;
+                    Connections = connections;
                 }
             }
             catch (System.IndexOutOfRangeException)

@@ -28,7 +28,7 @@ namespace quarovik.Views
 
             // This replaces the XAML ItemsSource binding with a direct reference to the same
             // collection.
-            Filesystems.ItemsSource = viewModel.Filesystems;
+            connectionList.ItemsSource = viewModel.Connections;
 
         }
 
@@ -38,7 +38,7 @@ namespace quarovik.Views
 
             // Runs on every appearance, assigning a fresh NetworkConnection that is not an item in
             // the list.
-            Filesystems.SelectedItem = new NetworkConnection();
+            connectionList.SelectedItem = new NetworkConnection();
         }
     }
 }
