@@ -9,7 +9,7 @@ namespace quarovik.Views
     {
         CommandViewModel pingService;
 
-        public NetworkPingPage(string category, string naddress)
+        public NetworkPingPage(string category, string address)
         {
             InitializeComponent();
 
@@ -19,7 +19,7 @@ namespace quarovik.Views
             pingService = new CommandViewModel();
             // The ping is started without awaiting, since a constructor cannot await; the RESULT
             // label shows the outcome once the view model sets it.
-            pingService.ProbeAddressAsync(naddress);
+            pingService.ProbeAddressAsync(address);
 
             BindingContext = pingService;
             NavigationPage.SetBackButtonTitle(this, NetworkToolsListPage.GetString("100081"));

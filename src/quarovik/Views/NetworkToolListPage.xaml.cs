@@ -12,7 +12,7 @@ namespace quarovik.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NetworkToolListPage : ContentPage
     {
-        List<ListMenuItem> myList;
+        List<ListMenuItem> tools;
         
         /// <summary>
         /// The page title shows the target of the current login.
@@ -23,7 +23,7 @@ namespace quarovik.Views
             InitializeComponent();
             Title = App.loginViewModel.Target;
 
-            myList = new List<ListMenuItem>
+            tools = new List<ListMenuItem>
             {
                 new ListMenuItem { Title = Properties.Resources.PING, Icon="PingTool.png"},
                 new ListMenuItem { Title = Properties.Resources.TCPPORTTest, Icon="PortScan.png"},
@@ -31,7 +31,7 @@ namespace quarovik.Views
                 new ListMenuItem { Title = Properties.Resources.NETSTAT, Icon="Netstats.png"}
             };
 
-            mycell.ItemsSource = myList;
+            toolList.ItemsSource = tools;
         }
 
         /// <summary>
@@ -42,24 +42,24 @@ namespace quarovik.Views
         {
             base.OnAppearing();
             // Unselected ListView item
-            mycell.SelectedItem = null;
+            toolList.SelectedItem = null;
         }
 
-        private async void OnSelection(object e, SelectedItemChangedEventArgs i)
+        private async void OnSelection(object sender, SelectedItemChangedEventArgs e)
         {
             // Setting SelectedItem to null, here and in OnAppearing, raises ItemSelected again
             // with a null item, so that call must do nothing.
-            if (i.SelectedItem != null)
+            if (e.SelectedItem != null)
             {
-                ListMenuItem item = (ListMenuItem) i.SelectedItem;
-                string s = item.Title;
+                ListMenuItem item = (ListMenuItem) e.SelectedItem;
+                string title = item.Title;
                 // Clearing the selection re-enters this handler with a null item, which the check
                 // above skips; it also lets the same row be tapped again after returning.
-                mycell.SelectedItem = null;
+                toolList.SelectedItem = null;
 
                 // Items are matched by their localized title, so each title must stay distinct
                 // from the others.
-                if (s == Properties.Resources.PING)
+                if (title == Properties.Resources.PING)
                 {
                     // Ping and the TCP port test are refused on a WMI connection before the input
                     // is checked, so the user gets the connection warning even with empty fields.
@@ -76,7 +76,7 @@ namespace quarovik.Views
                             // The short delay lets the loading dialog draw before the page is
                             // built and pushed.
                             await Task.Delay(100);
-                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkPingPage(s, ipaddress.Text));
+                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkPingPage(title, ipaddress.Text));
                         }
                         finally
                         {
@@ -88,7 +88,7 @@ namespace quarovik.Views
                         await DisplayAlert(Properties.Resources.NOTE, Properties.Resources.CHECK_INPUTREQUIRED, Properties.Resources.OK);
                     }
                 }
-                else if (s == Properties.Resources.TCPPORTTest)
+                else if (title == Properties.Resources.TCPPORTTest)
                 {
                     if (App.loginViewModel.isWMI)
                     {
@@ -101,7 +101,7 @@ namespace quarovik.Views
                         try
                         {
                             await Task.Delay(100);
-                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkPortCheckPage(s, ipaddress.Text, port.Text));
+                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkPortCheckPage(title, ipaddress.Text, port.Text));
                         }
                         finally
                         {
@@ -113,7 +113,7 @@ namespace quarovik.Views
                         await DisplayAlert(Properties.Resources.NOTE, Properties.Resources.CHECK_INPUTREQUIRED, Properties.Resources.OK);
                     }
                 }
-                else if (s == Properties.Resources.TRACERT)
+                else if (title == Properties.Resources.TRACERT)
                 {
                     // Route trace has no connection-type check, so it opens for WMI connections as
                     // well as others.
@@ -124,7 +124,7 @@ namespace quarovik.Views
                         try
                         {
                             await Task.Delay(100);
-                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkTracertPage(s, ipaddress.Text));
+                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkTracertPage(title, ipaddress.Text));
                         }
                         finally
                         {
@@ -136,7 +136,7 @@ namespace quarovik.Views
                         await DisplayAlert(Properties.Resources.NOTE, Properties.Resources.CHECK_INPUTREQUIRED, Properties.Resources.OK);
                     }
                 }
-                else if (s == Properties.Resources.NETSTAT)
+                else if (title == Properties.Resources.NETSTAT)
                 {
                     // Netstat needs no host or port, so only the connection type is checked.
                     if (App.loginViewModel.isWMI)
@@ -150,7 +150,7 @@ namespace quarovik.Views
                         try
                         {
                             await Task.Delay(100);
-                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkTcpConnPage(s));
+                            await Application.Current.MainPage.Navigation.PushAsync(new NetworkTcpConnPage(title));
                         }
                         finally
                         {
