@@ -216,12 +216,12 @@ namespace ProcessMonitor
                 {
                     for (int i = 2; i < lines.Length; i++)
                     {
-                        string name = lines[i].Trim();
+                        string line = lines[i].Trim();
                         string image = string.Empty;
                         string id = string.Empty;
                         string cpuval = string.Empty;
                         string pmval = string.Empty;
-                        string[] dataArray = System.Text.RegularExpressions.Regex.Split(name, StringTable.GetString(2786));
+                        string[] dataArray = System.Text.RegularExpressions.Regex.Split(line, StringTable.GetString(2786));
                         // A line with fewer than four fields, such as a blank or wrapped line, is
                         // skipped.
                         if (dataArray.Length > 3)
@@ -256,18 +256,18 @@ namespace ProcessMonitor
             }
 
         }
-        void SearchList(string e)
+        void SearchList(string searchText)
         {
-            // e is lowercased and trimmed before matching; a null argument throws here. An empty
-            // string matches every process because Contains("") is always true.
-            e = e.ToLower();
-            e = e.Trim();
+            // searchText is lowercased and trimmed before matching; a null argument throws here. An
+            // empty string matches every process because Contains("") is always true.
+            searchText = searchText.ToLower();
+            searchText = searchText.Trim();
             // Nothing to filter until a load has set the unfiltered list.
             if (GetAllProcesses() == null)
             {
                 return;
             }
-            var filtered = GetAllProcesses().Where(p => p.Name.ToLower().Contains(e));
+            var filtered = GetAllProcesses().Where(p => p.Name.ToLower().Contains(searchText));
 
             Processes = new ObservableCollection<ProcessStats>(filtered);
         }

@@ -19,9 +19,9 @@ namespace ProcessMonitoring
         public event PropertyChangedEventHandler PropertyChanged = delegate { };
         #endregion
 
-        List<ProcessModelList> attributes;
+        List<ProcessAttribute> attributes;
 
-        public List<ProcessModelList> Attributes
+        public List<ProcessAttribute> Attributes
         {
             get => attributes;
             set
@@ -41,7 +41,7 @@ namespace ProcessMonitoring
 
         public async void LoadAttributes()
         {
-            Attributes = new List<ProcessModelList>();
+            Attributes = new List<ProcessAttribute>();
             try
             {
                 SshCommand status = RunQuery();
@@ -56,7 +56,7 @@ namespace ProcessMonitoring
                     string[] part = line.Trim().Split(new[] { ':' }, 2);
                     if (part.Length == 2 && Fields.Split(',').Contains(part[0].Trim()))
                     {
-                        Attributes.Add(new ProcessModelList
+                        Attributes.Add(new ProcessAttribute
                         {
                             Key = part[0].Trim(),
                             Value = part[1].Trim()
@@ -73,7 +73,7 @@ namespace ProcessMonitoring
         /// <summary>
         /// Kills the process on the target, then asks for it again: true when it is gone.
         /// </summary>
-        public bool VerifyProcess()
+        public bool KillProcess()
         {
             try
             {

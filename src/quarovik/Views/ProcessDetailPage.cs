@@ -10,7 +10,7 @@ namespace quarovik.Views
 	{
 		ProcessViewModel viewModel;
 
-		public ProcessDetailPage(string _processId)
+		public ProcessDetailPage(string processId)
 		{
 			InitializeComponent();
 
@@ -18,7 +18,7 @@ namespace quarovik.Views
 
 			viewModel = new ProcessViewModel();
 			// ProcessID is set before LoadAttributes, which runs right after.
-			viewModel.ProcessID = _processId;
+			viewModel.ProcessID = processId;
 			NavigationPage.SetBackButtonTitle(this, "Back");
 
 			viewModel.LoadAttributes();
@@ -32,9 +32,9 @@ namespace quarovik.Views
 				await DisplayAlert("Different processes", "Not in DEMO version", "Ok");
 			else if (await Application.Current.MainPage.DisplayAlert("Kill process", "Kill process?", "Yes", "No"))
 			{
-				// The button hides only when VerifyProcess returns true, so a failed kill leaves
+				// The button hides only when KillProcess returns true, so a failed kill leaves
 				// it visible for another try.
-				if (viewModel.VerifyProcess())
+				if (viewModel.KillProcess())
 					killButton.IsVisible = false;
 			}
 		}

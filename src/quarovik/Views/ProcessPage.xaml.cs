@@ -174,7 +174,7 @@ namespace quarovik.Views
             CButt.Text = "CPU";
         }
 
-        void CollectionView_Refreshing(object sender, EventArgs e)
+        void OnDetailDisappearing(object sender, EventArgs e)
         {
             // Clearing the selection when the detail page closes lets the same row be tapped
             // again, because SelectionChanged does not fire for a row that is already selected.
@@ -191,7 +191,7 @@ namespace quarovik.Views
                 if (process != null && !string.IsNullOrEmpty(process.ID))
                 {
                     ProcessDetailPage detailView = new ProcessDetailPage(process.ID);
-                    detailView.Disappearing += CollectionView_Refreshing;
+                    detailView.Disappearing += OnDetailDisappearing;
                     Application.Current.MainPage.Navigation.PushAsync(detailView);
                 }
             }

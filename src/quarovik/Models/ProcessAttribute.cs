@@ -4,11 +4,11 @@ namespace quarovik.Models
     /// Plain key/value pair with no change notification, so a bound view will not see later edits
     /// to Key or Value.
     /// </summary>
-    public class ProcessModelList
+    public class ProcessAttribute
     {
         private string key;
         private string value;
-        public ProcessModelList()
+        public ProcessAttribute()
         {
         }
 
