@@ -153,48 +153,47 @@ namespace quarovik.ViewModels
 				// Lines 0 and 1 of the output are skipped; the figures are read by fixed position
 				// starting at line 2.
 				Perfmodels.Cpu = performance[2].Trim();
-				double number12 = Double.Parse(Perfmodels.Cpu);
-				number12 = Math.Round(number12);
+				double cpu = Double.Parse(Perfmodels.Cpu);
+				cpu = Math.Round(cpu);
 				// CPU is stored rounded to a whole number because setChart parses it with
 				// int.Parse.
-				Perfmodels.Cpu = number12.ToString();
+				Perfmodels.Cpu = cpu.ToString();
 				//other value
 				Perfmodels.Memoryavailable = performance[3].Trim();
-				double number2 = Double.Parse(performance[4].Trim());
-				number2 = Math.Round(number2, 2);
-				Perfmodels.Processes = number2.ToString();
-				double number3 = Convert.ToDouble(performance[5].Trim());
-				number3 = Math.Round(number3);			
-				Perfmodels.Processorqueues = number3.ToString();
-				TimeSpan time = TimeSpan.FromSeconds(Double.Parse(performance[6].Trim()));
+				double processes = Double.Parse(performance[4].Trim());
+				processes = Math.Round(processes, 2);
+				Perfmodels.Processes = processes.ToString();
+				double processorQueues = Convert.ToDouble(performance[5].Trim());
+				processorQueues = Math.Round(processorQueues);			
+				Perfmodels.Processorqueues = processorQueues.ToString();
+				TimeSpan uptime = TimeSpan.FromSeconds(Double.Parse(performance[6].Trim()));
 				// The seconds figure becomes days.hours:minutes:seconds, e.g. 90061 becomes
 				// 01.01:01:01.
-				string Uptime = time.ToString(@"dd\.hh\:mm\:ss");
-				Perfmodels.Uptime = Uptime;
-				double number5 = Convert.ToDouble(performance[7].Trim());
-				number5 = Math.Round(number5);
-				Perfmodels.Threads = number5.ToString();
-				decimal number13 = decimal.Parse(performance[8].Trim());
-				Perfmodels.Committedinuse = number13.ToString(".##");
-				double number6 = Double.Parse(performance[9].Trim());
+				Perfmodels.Uptime = uptime.ToString(@"dd\.hh\:mm\:ss");
+				double threads = Convert.ToDouble(performance[7].Trim());
+				threads = Math.Round(threads);
+				Perfmodels.Threads = threads.ToString();
+				decimal committedInUse = decimal.Parse(performance[8].Trim());
+				Perfmodels.Committedinuse = committedInUse.ToString(".##");
+				double availableBytes = Double.Parse(performance[9].Trim());
 				// Dividing by 1073741824 (2^30) gives GiB, e.g. 4294967296 becomes 4.
-				Perfmodels.Availablebytes = Math.Round(number6 / 1073741824,2).ToString();
-				double number7 = Double.Parse(performance[10].Trim());
-				Perfmodels.Committedbytes = Math.Round(number7 / 1073741824,2).ToString();
-				decimal number14 = decimal.Parse(performance[11].Trim());
-				Perfmodels.Pagefault = number14.ToString(".##");
-				double number8 = Double.Parse(performance[12].Trim());
+				Perfmodels.Availablebytes = Math.Round(availableBytes / 1073741824,2).ToString();
+				double committedBytes = Double.Parse(performance[10].Trim());
+				Perfmodels.Committedbytes = Math.Round(committedBytes / 1073741824,2).ToString();
+				decimal pageFaults = decimal.Parse(performance[11].Trim());
+				Perfmodels.Pagefault = pageFaults.ToString(".##");
+				double nonPagedBytes = Double.Parse(performance[12].Trim());
 				// Dividing by 1048576 (2^20) gives MiB.
-				Perfmodels.Nonpaged = Math.Round(number8 / 1048576,2).ToString();
-				double number9 = Double.Parse(performance[13].Trim());
-				Perfmodels.Paged = Math.Round(number9 / 1048576,2).ToString();
-				double number10 = Math.Round(Double.Parse(performance[14].Trim()));
+				Perfmodels.Nonpaged = Math.Round(nonPagedBytes / 1048576,2).ToString();
+				double pagedBytes = Double.Parse(performance[13].Trim());
+				Perfmodels.Paged = Math.Round(pagedBytes / 1048576,2).ToString();
+				double diskRead = Math.Round(Double.Parse(performance[14].Trim()));
 				// A zero disk rate is shown as 1.
-				if (number10 == 0) number10 = 1;
-				double number11 = Math.Round(Double.Parse(performance[15].Trim()));
-				if (number11 == 0) number11 = 1;
-				Perfmodels.Diskread = number10.ToString();
-				Perfmodels.Diskwrite = number11.ToString();
+				if (diskRead == 0) diskRead = 1;
+				double diskWrite = Math.Round(Double.Parse(performance[15].Trim()));
+				if (diskWrite == 0) diskWrite = 1;
+				Perfmodels.Diskread = diskRead.ToString();
+				Perfmodels.Diskwrite = diskWrite.ToString();
 				//get network data
 				int networkcount = performance.Length - 16;
 				int receivedcount = networkcount / 2;

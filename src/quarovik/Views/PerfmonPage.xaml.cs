@@ -51,7 +51,7 @@ namespace quarovik.Views
                 return;
             }
             // Cpu Chart
-            var entries = new[]
+            var cpuEntries = new[]
            {
                 new ChartEntry(int.Parse(viewModel.Perfmodels.Cpu))
                 {
@@ -68,7 +68,7 @@ namespace quarovik.Views
 
             };
             // Memory Chart
-            var entryies = new[]
+            var memoryEntries = new[]
             {
                 new ChartEntry(float.Parse(viewModel.Perfmodels.Committedbytes))
                 {
@@ -86,7 +86,7 @@ namespace quarovik.Views
             };
            
             // Disk Chart
-            var entriesy = new[]
+            var diskEntries = new[]
            {
                 new ChartEntry(int.Parse(viewModel.Perfmodels.Diskread))
                 {
@@ -103,7 +103,7 @@ namespace quarovik.Views
 
             };
             // Network Chart
-            var entriesz = new[]
+            var networkEntries = new[]
             {
                 new ChartEntry(float.Parse(viewModel.Perfmodels.ReceivedByte))
                 {
@@ -119,15 +119,15 @@ namespace quarovik.Views
                 }
 
             };
-            cpuChart.Chart = new DonutChart() { Entries = entries,BackgroundColor=SKColors.Transparent,HoleRadius = 0.7f };
-            memoryChart.Chart = new DonutChart() { Entries = entryies, BackgroundColor = SKColors.Transparent, HoleRadius = 0.7f };
+            cpuChart.Chart = new DonutChart() { Entries = cpuEntries,BackgroundColor=SKColors.Transparent,HoleRadius = 0.7f };
+            memoryChart.Chart = new DonutChart() { Entries = memoryEntries, BackgroundColor = SKColors.Transparent, HoleRadius = 0.7f };
             // Disk reads and writes are drawn against a fixed maximum of 100, so values above 100
             // overflow the gauge.
-            diskChart.Chart = new RadialGaugeChart() {Entries=entriesy, BackgroundColor = SKColors.Transparent, MaxValue = 100.0f };
+            diskChart.Chart = new RadialGaugeChart() {Entries=diskEntries, BackgroundColor = SKColors.Transparent, MaxValue = 100.0f };
             // The network gauge scales to the sum of sent and received bytes, so each arc shows
             // its share of total traffic. Example: 300 received and 100 sent gives a maximum of
             // 400, filling three quarters and one quarter.
-            networkChart.Chart = new RadialGaugeChart() { Entries = entriesz, BackgroundColor = SKColors.Transparent, MaxValue = float.Parse(viewModel.Perfmodels.SentByte) + float.Parse(viewModel.Perfmodels.ReceivedByte) };
+            networkChart.Chart = new RadialGaugeChart() { Entries = networkEntries, BackgroundColor = SKColors.Transparent, MaxValue = float.Parse(viewModel.Perfmodels.SentByte) + float.Parse(viewModel.Perfmodels.ReceivedByte) };
           
         }
         private void OnPerfmodelsChanged(object sender, PropertyChangedEventArgs e)
