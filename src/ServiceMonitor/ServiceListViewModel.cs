@@ -130,9 +130,8 @@ namespace ServiceMonitor
 
                     if (App.loginViewModel.isWMI)
                     {
-                            var normalProcessList = @"tasklist /s " + App.loginViewModel.Target + @" /svc";
                             // get all running process
-                            sshCommand = App.sshconnection.RunCommand(normalProcessList);
+                            sshCommand = App.sshconnection.RunCommand(@"tasklist /s " + App.loginViewModel.Target + @" /svc");
                     }
                     else
                     {
@@ -170,14 +169,14 @@ namespace ServiceMonitor
                         string startType = string.Empty;
                         // Columns are split on runs of two or more spaces, so single spaces inside
                         // a display name stay in one column.
-                        var coumlns = Regex.Split(rawRow, @"\s{2,}");
+                        var columns = Regex.Split(rawRow, @"\s{2,}");
                         // A blank row or a row with fewer than four columns is skipped.
-                        if (coumlns.Length >= 4)
+                        if (columns.Length >= 4)
                         {
-                            name = coumlns[1];
-                            status = coumlns[0];
-                            display = coumlns[3];
-                            startType = coumlns[2];
+                            name = columns[1];
+                            status = columns[0];
+                            display = columns[3];
+                            startType = columns[2];
 
 
                             name = name.Trim();
@@ -258,15 +257,14 @@ namespace ServiceMonitor
         void Search(string key) 
         {
             var term = key ?? string.Empty;
-            var stp = term.ToLower();
-            var sp = stp.Trim();
+            var searchTerm = term.ToLower().Trim();
             // Before any load there is nothing to search.
             if (GetSearchResults() == null)
                 return;
             // Matches on display name only, ignoring case, with the term trimmed; a null key
             // matches every service.
-            var searchItem = GetSearchResults().Where(process => process.DisplayName.ToLower().Contains(sp));
-            Services = new ObservableCollection<ServiceModels.ServiceViewModel>(searchItem);
+            var matches = GetSearchResults().Where(service => service.DisplayName.ToLower().Contains(searchTerm));
+            Services = new ObservableCollection<ServiceModels.ServiceViewModel>(matches);
         }
         
     }
