@@ -35,16 +35,16 @@ namespace ServiceMonitor
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsRefreshing)));
             }
         }
-        string noofUser;
-        public string NoOfUserString
+        string noOfServices;
+        public string NoOfServicesString
         {
-            get { return noofUser; }
+            get { return noOfServices; }
             set
             {
                 // Only the opening parenthesis is added here, so the view supplies the closing
                 // text; setting the same count again still raises the event.
-                noofUser = "(" + value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(NoOfUserString)));
+                noOfServices = "(" + value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(NoOfServicesString)));
             }
         }
         /// <summary>
@@ -76,7 +76,7 @@ namespace ServiceMonitor
             {
                 service = value;
                 // Null (no load has succeeded yet) counts as no services.
-                NoOfUserString = (service == null ? 0 : service.Count).ToString();
+                NoOfServicesString = (service == null ? 0 : service.Count).ToString();
                 // True for both null and an empty list, so a search with no hits shows the same
                 // empty state as a failed load.
                 HasNoProcess = (service == null || service.Count == 0) ? true : false;
@@ -100,12 +100,12 @@ namespace ServiceMonitor
         /// then another does not stack filters.
         /// </summary>
         private ObservableCollection<ServiceModels.ServiceViewModel> servicelist;
-        public ObservableCollection<ServiceModels.ServiceViewModel> GetSearchResults() 
+        public ObservableCollection<ServiceModels.ServiceViewModel> GetAllServices() 
         {
             return this.servicelist;
         }
         
-        public void SetSearchResults(ObservableCollection<ServiceModels.ServiceViewModel> value)
+        public void SetAllServices(ObservableCollection<ServiceModels.ServiceViewModel> value)
         {
             this.servicelist = value;
         }
@@ -211,7 +211,7 @@ namespace ServiceMonitor
                     Services = ServiceList;
                     // The full list becomes the search source only after a successful parse, so a
                     // failed refresh keeps searching the previous results.
-                    SetSearchResults(Services);
+                    SetAllServices(Services);
 
 
 
@@ -259,11 +259,11 @@ namespace ServiceMonitor
             var term = key ?? string.Empty;
             var searchTerm = term.ToLower().Trim();
             // Before any load there is nothing to search.
-            if (GetSearchResults() == null)
+            if (GetAllServices() == null)
                 return;
             // Matches on display name only, ignoring case, with the term trimmed; a null key
             // matches every service.
-            var matches = GetSearchResults().Where(service => service.DisplayName.ToLower().Contains(searchTerm));
+            var matches = GetAllServices().Where(service => service.DisplayName.ToLower().Contains(searchTerm));
             Services = new ObservableCollection<ServiceModels.ServiceViewModel>(matches);
         }
         

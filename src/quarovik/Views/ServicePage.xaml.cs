@@ -41,7 +41,7 @@ namespace quarovik.Views
             // SearchCommand on submit.
             if(i.NewTextValue == String.Empty)
             {
-                _viewModel.Services = _viewModel.GetSearchResults();
+                _viewModel.Services = _viewModel.GetAllServices();
             }
         }
 
