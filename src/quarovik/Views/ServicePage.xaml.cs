@@ -14,7 +14,7 @@ namespace quarovik.Views
     {
         private ServiceListViewModel _viewModel;
         private bool _sortStateAToZ = true;
-        private bool _ZASorted;
+        private bool _statusSortedAscending;
 
         public ServicePage()
         {
@@ -35,17 +35,17 @@ namespace quarovik.Views
             SortButton.Text = "Sort A-Z";
         }
 
-        private void SearchBar_TextChanged(Object e, TextChangedEventArgs i)
+        private void SearchBar_TextChanged(Object sender, TextChangedEventArgs e)
         {
             // Clearing the search text restores the full list; non-empty text is handled through
             // SearchCommand on submit.
-            if(i.NewTextValue == String.Empty)
+            if(e.NewTextValue == String.Empty)
             {
                 _viewModel.Services = _viewModel.GetAllServices();
             }
         }
 
-        private void AZ_Tapped(Object e,EventArgs i)
+        private void AZ_Tapped(Object sender,EventArgs e)
         {
             // True means the next tap sorts Z-A. Status and warning sorts set it false, so a name
             // tap after them sorts descending.
@@ -55,7 +55,7 @@ namespace quarovik.Views
                 // collection replaces the bound one.
                 _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderByDescending(x => x.DisplayName));
                 _sortStateAToZ = false;
-                _ZASorted = false;
+                _statusSortedAscending = false;
                 SortButton.Text = "Sort Z-A";
                 SearchButton.Text = "Sort Run";
             }
@@ -63,21 +63,21 @@ namespace quarovik.Views
             {
                 _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderBy(x => x.DisplayName));
                 _sortStateAToZ = true;
-                _ZASorted = false;
+                _statusSortedAscending = false;
                 SortButton.Text = "Sort A-Z";
                 SearchButton.Text = "Sort Run";
             }
         }
 
-        private void Status_Tapped(Object e, EventArgs i)
+        private void Status_Tapped(Object sender, EventArgs e)
         {
             // True means the last status sort was ascending, so this tap reverses it and resets
             // the flag.
-            if (_ZASorted)
+            if (_statusSortedAscending)
             {
                 _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderByDescending(x => x.Status));
                 _sortStateAToZ = false;
-                _ZASorted = false;
+                _statusSortedAscending = false;
                 SortButton.Text = "Sort Name";
                 SearchButton.Text = "Status Z-A";
             }
@@ -85,13 +85,13 @@ namespace quarovik.Views
             {
                 _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderBy(x => x.Status));
                 _sortStateAToZ = false;
-                _ZASorted = true;
+                _statusSortedAscending = true;
                 SortButton.Text = "Sort Name";
                 SearchButton.Text = "Status A-Z";
             }
         }
 
-        private void DetailPage_Disappearing(Object e, EventArgs i)
+        private void DetailPage_Disappearing(Object sender, EventArgs e)
         {
             // Single selection mode raises SelectionChanged only when the selection changes, so it
             // is cleared on return; otherwise tapping the same service again would not open its
@@ -99,11 +99,11 @@ namespace quarovik.Views
             ServiceCollectionView.SelectedItem = null;
         }
 
-        private void CollectionView_SelectionChanged(Object e, SelectionChangedEventArgs i)
+        private void CollectionView_SelectionChanged(Object sender, SelectionChangedEventArgs e)
         {
-            if (i.CurrentSelection.Count != 0)
+            if (e.CurrentSelection.Count != 0)
             {
-                var service = (ServiceViewModel)i.CurrentSelection[0];
+                var service = (ServiceViewModel)e.CurrentSelection[0];
                 // Entries without a display name do not open a detail page.
                 if (service != null && !String.IsNullOrEmpty(service.DisplayName))
                 {
@@ -118,7 +118,7 @@ namespace quarovik.Views
         /// <summary>
         /// In the XAML this handler is wired to the warning icon's tap.
         /// </summary>
-        private async void CollectionView_Refreshing(Object e,EventArgs i)
+        private async void WarningImage_Tapped(Object sender,EventArgs e)
         {
             var toast = new ToastConfig("Reloaded");
             toast.Duration = TimeSpan.FromSeconds(5);
@@ -126,13 +126,13 @@ namespace quarovik.Views
             UserDialogs.Instance.Toast(toast);
         }
 
-        private void Button_Clicked(Object e, EventArgs i)
+        private void WarningButton_Clicked(Object sender, EventArgs e)
         {
             // Descending on a bool puts true first. OrderBy is stable, so the earlier order is
             // kept within each group.
             _viewModel.Services = new System.Collections.ObjectModel.ObservableCollection<ServiceViewModel>(_viewModel.Services.OrderByDescending(x => x.YellWarn));
             _sortStateAToZ = false;
-            _ZASorted = false;
+            _statusSortedAscending = false;
         }
     }
 }
