@@ -28,7 +28,7 @@ namespace ServiceManagement
             protected set { _startServiceCommand = value; }
         }
 
-        public bool IsEnabled;
+        public bool IsRunning;
 
 
         private string _serviceName;
@@ -163,8 +163,7 @@ namespace ServiceManagement
         {
             attributes = new List<ServiceModelList>();
             Attributes = new List<ServiceModelList>();
-            string afterfilterculture = "";
-            afterfilterculture = ShellQuote(GetServiceName().Trim());
+            string quotedServiceName = ShellQuote(GetServiceName().Trim());
             SshCommand status = null;
             try
             {
@@ -176,7 +175,7 @@ namespace ServiceManagement
                     }
                     else
                     {
-                        status = App.sshconnection.RunCommand("net rpc -S " + ShellQuote(App.loginViewModel.Target) + " service status " + afterfilterculture + " -N");
+                        status = App.sshconnection.RunCommand("net rpc -S " + ShellQuote(App.loginViewModel.Target) + " service status " + quotedServiceName + " -N");
                     }
                 }
                 catch (Exception eCommand)
@@ -230,11 +229,11 @@ namespace ServiceManagement
 
                             if (part[1].Trim() == "Running" && part[1].Trim() != null)
                             {
-                                IsEnabled = true;
+                                IsRunning = true;
                             }
                             else
                             {
-                                IsEnabled = false;
+                                IsRunning = false;
                             }
                             SetServiceState(part[1].Trim());
                         }

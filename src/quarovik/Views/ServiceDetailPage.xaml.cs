@@ -29,18 +29,18 @@ namespace quarovik.Views
 
             BindingContext = viewModel;
 
-            // Only one of Start or Stop is shown, chosen by IsEnabled.
-            if (!viewModel.IsEnabled)
+            // Only one of Start or Stop is shown, chosen by IsRunning.
+            if (!viewModel.IsRunning)
                 btnStop.IsVisible = false;
             else
                 btnStart.IsVisible = false;
 
-            List<string> lists = new List<string>();
-            lists.Add("disabled");
-            lists.Add("automatic");
-            lists.Add("manual");
+            List<string> startupTypes = new List<string>();
+            startupTypes.Add("disabled");
+            startupTypes.Add("automatic");
+            startupTypes.Add("manual");
 
-            pkStartupType.ItemsSource = lists;
+            pkStartupType.ItemsSource = startupTypes;
 
             String item = viewModel.GetServiceState();
             if (viewModel.GetServiceState() == "auto")
