@@ -6,7 +6,6 @@ using quarovik.Languages;
 using DiskUsage;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using System.Threading.Tasks;
 
 namespace quarovik.Views
 {
@@ -15,30 +14,30 @@ namespace quarovik.Views
 	{
 		private string mainpath;
 
-		private string nowdrivename;
+		private string openedPath;
 
 		private FilesystemViewModel bindingContext;
 
-		private string backpath;
+		private string listedPath;
 
-		public FileSystemPage(string _drivename)
+		public FileSystemPage(string path)
 		{
 			mainpath = "";
-			nowdrivename = "";
-			backpath = string.Empty;
+			openedPath = "";
+			listedPath = string.Empty;
 			InitializeComponent();
 			base.Title = App.loginViewModel.Target;
 			bindingContext = new FilesystemViewModel();
 			bindingContext.Filesystems = new List<FileEntry>();
 			// The constructor argument is both the path the view model opens and the base for any
 			// later subfolder path.
-			backpath = _drivename;
+			listedPath = path;
 			base.BindingContext = bindingContext;
 			NavigationPage.SetBackButtonTitle(this, global::quarovik.Languages.Localize.Back);
-			bindingContext.getFilesystems(backpath);
+			bindingContext.getFilesystems(listedPath);
 			Listview.ItemsSource = bindingContext.Filesystems;
-			nowdrivename = _drivename;
-			mainpath = nowdrivename;
+			openedPath = path;
+			mainpath = openedPath;
 		}
 
 		protected override void OnAppearing()
@@ -80,7 +79,7 @@ namespace quarovik.Views
 			((FileSystemPage)sender).Disappearing -= ChildPage_Disappearing;
 			// Resets the path to the drive this page opened with. A selection appends to mainpath
 			// before pushing, so without the reset each return would stack another name onto it.
-			mainpath = nowdrivename;
+			mainpath = openedPath;
 			OnAppearing();
 		}
 
@@ -94,9 +93,8 @@ namespace quarovik.Views
 		private async void option_Clicked(object sender, EventArgs e)
 		{
 			Button button = (Button)sender;
-			FileEntry dir = button.CommandParameter as FileEntry;
+			FileEntry entry = button.CommandParameter as FileEntry;
 			string result = await DisplayActionSheet(global::quarovik.Languages.Localize.Select, global::quarovik.Languages.Localize.Cancel, Localize.Delete, Localize.Rename);
-			Task task;
 			// In demo mode only the info alert is shown, and no remote command runs whatever was
 			// picked.
 			if (App.demoVersion)
@@ -107,7 +105,7 @@ namespace quarovik.Views
 			{
 				// For this connection kind, a delete or rename choice only shows an alert. Any
 				// other choice returns without a message.
-				if (dir.Mode.StartsWith("d"))
+				if (entry.Mode.StartsWith("d"))
 				{
 					if (result == Localize.Delete)
 					{
@@ -126,12 +124,11 @@ namespace quarovik.Views
 					await DisplayAlert(global::quarovik.Languages.Localize.Device, Localize.operationnotpossible, global::quarovik.Languages.Localize.Ok);
 				}
 			}
-			else if (dir.Mode.StartsWith("d"))
+			else if (entry.Mode.StartsWith("d"))
 			{
 				if (result == Localize.Delete)
 				{
-					task = DisplayAlert(global::quarovik.Languages.Localize.Device, Localize.wrongfolder, global::quarovik.Languages.Localize.Ok);
-					await task;
+					await DisplayAlert(global::quarovik.Languages.Localize.Device, Localize.wrongfolder, global::quarovik.Languages.Localize.Ok);
 				}
 				else
 				{
@@ -149,7 +146,7 @@ namespace quarovik.Views
 							// Joins the name with one backslash and folds doubled backslashes, so
 							// "C\Users\" plus "a.txt" gives "C\Users\a.txt". Any doubled single
 							// quote becomes one quote before quoting.
-							string filepath = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
+							string filepath = (mainpath.Replace("''", "'") + "\\" + entry.Name.Trim()).Replace("\\\\", "\\");
 							if (App.sshconnection.RunCommand("fs " + QuoteArgument(App.loginViewModel.Target) + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text)).ExitStatus != 0)
 							{
 								throw new Exception();
@@ -170,7 +167,7 @@ namespace quarovik.Views
 				// Deletion needs a second explicit yes. Cancelling leaves the entry untouched.
 				if (await DisplayAlert(global::quarovik.Languages.Localize.Delete, Localize.sureToDelete, global::quarovik.Languages.Localize.Yes, global::quarovik.Languages.Localize.No))
 				{
-					string path = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
+					string path = (mainpath.Replace("''", "'") + "\\" + entry.Name.Trim()).Replace("\\\\", "\\");
 					if (App.sshconnection.RunCommand("fs " + QuoteArgument(App.loginViewModel.Target) + " delete " + QuoteArgument(path)).ExitStatus != 0)
 					{
 						await DisplayAlert("Error", Constants.ALERT_ERROR, "Ok");
@@ -188,7 +185,7 @@ namespace quarovik.Views
 				{
 					try
 					{
-						string filepath = (mainpath.Replace("''", "'") + "\\" + dir.Name.Trim()).Replace("\\\\", "\\");
+						string filepath = (mainpath.Replace("''", "'") + "\\" + entry.Name.Trim()).Replace("\\\\", "\\");
 						if (App.sshconnection.RunCommand("fs " + QuoteArgument(App.loginViewModel.Target) + " rename " + QuoteArgument(filepath) + " " + QuoteArgument(text)).ExitStatus != 0)
 						{
 							throw new Exception();
