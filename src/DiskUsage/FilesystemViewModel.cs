@@ -69,7 +69,7 @@ namespace DiskUsage
 				Time = watch.Elapsed.TotalSeconds.ToString ("F2") + " sec taken";
 			
 				string[] lines = cmd.Result.Trim('\r', '\n').Split('\n');
-				List<FileEntry> systems = new List<FileEntry> ();
+				List<FileEntry> entries = new List<FileEntry> ();
 
 				if (lines.Length > 1) {
 					for (int i = 1; i < lines.Length; i++) {
@@ -82,14 +82,14 @@ namespace DiskUsage
 							mode = parts[0].Trim();
 							name = parts[2].Trim();
 							length = parts[1].Trim();
-							FileEntry listSystem = new FileEntry ();
-							listSystem.Name = name;
-							listSystem.Length = length;
-							listSystem.Mode = mode;
-							systems.Add (listSystem);
+							FileEntry entry = new FileEntry ();
+							entry.Name = name;
+							entry.Length = length;
+							entry.Mode = mode;
+							entries.Add (entry);
 						}
 					}
-					Filesystems = systems;
+					Filesystems = entries;
 				}
 			} catch(IndexOutOfRangeException) {
 				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_EMPTY_DRIVE, "Ok");

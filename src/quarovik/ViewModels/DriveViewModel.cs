@@ -58,7 +58,7 @@ namespace quarovik.ViewModels
 
 			try {
 				string[] lines = cmd.Result.Trim('\r', '\n').Split('\n');
-				List<DriveModel> systems = new List<DriveModel>();
+				List<DriveModel> drives = new List<DriveModel>();
 				if (App.loginViewModel.isWMI) {
 					// The list format has a Name=Value line for each property and blank lines between
 					// drives: each drive becomes one line in the df order read below, after a header line.
@@ -103,10 +103,10 @@ namespace quarovik.ViewModels
 							m.Filesystem = filesystem.Trim ();
 							m.Volume = volume.Trim ();
 							m.Description = description.Trim ();
-							systems.Add (m);
+							drives.Add (m);
 						}
 					}
-					this.Drivesystems = systems;
+					this.Drivesystems = drives;
 				}				
 			} catch(IndexOutOfRangeException) {
 				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", Constants.ALERT_EMPTY_DRIVE, "Ok");
