@@ -57,9 +57,9 @@ namespace ServiceManagement
         public event PropertyChangedEventHandler PropertyChanged = delegate { };
         #endregion
 
-        List<ServiceModelList> attributes;
+        List<ServiceDetailItem> attributes;
 
-        public List<ServiceModelList> Attributes
+        public List<ServiceDetailItem> Attributes
         {
             get => attributes;
             set
@@ -161,8 +161,8 @@ namespace ServiceManagement
 
         public async void LoadAttributes()
         {
-            attributes = new List<ServiceModelList>();
-            Attributes = new List<ServiceModelList>();
+            attributes = new List<ServiceDetailItem>();
+            Attributes = new List<ServiceDetailItem>();
             string quotedServiceName = ShellQuote(GetServiceName().Trim());
             SshCommand status = null;
             try
@@ -196,7 +196,7 @@ namespace ServiceManagement
                         string property = part[0];
                         if (property.Trim().Equals("SERVICE_NAME"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "SERVICE_NAME",
                                 Value = part[1].Trim()
@@ -205,7 +205,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("DISPLAY_NAME"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "DISPLAY_NAME",
                                 Value = part[1].Trim()
@@ -213,7 +213,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("TYPE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "TYPE",
                                 Value = part[1].Trim()
@@ -221,7 +221,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("STATE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "STATE",
                                 Value = part[1].Trim()
@@ -239,7 +239,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("PID"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "PID",
                                 Value = part[1].Trim()
@@ -247,7 +247,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("START_TYPE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "START_TYPE",
                                 Value = part[1].Trim()
@@ -255,7 +255,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("BINARY_PATH_NAME"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "BINARY_PATH_NAME",
                                 Value = part[1].Trim()
@@ -263,7 +263,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("EXIT_CODE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "EXIT_CODE",
                                 Value = part[1].Trim()

@@ -4,9 +4,9 @@ namespace quarovik.Models
     /// Plain key/value holder with no change notification; edits after binding do not reach the
     /// view.
     /// </summary>
-    public class ServiceModelList
+    public class ServiceDetailItem
     {
-        public ServiceModelList()
+        public ServiceDetailItem()
         {
         }
 
