@@ -13,14 +13,14 @@ namespace quarovik.Views
     {
         ServiceViewModel viewModel;
 
-        public ServiceDetailPage(string _servicename)
+        public ServiceDetailPage(string serviceName)
         {
             InitializeComponent();
 
 
             Title = App.loginViewModel.Target;
             viewModel = new ServiceViewModel();
-            viewModel.SetServiceName(_servicename);
+            viewModel.SetServiceName(serviceName);
 
             NavigationPage.SetBackButtonTitle(this, "GoBack");
             viewModel.LoadAttributes();
