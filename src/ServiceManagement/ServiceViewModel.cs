@@ -28,7 +28,7 @@ namespace ServiceManagement
             protected set { _startServiceCommand = value; }
         }
 
-        public bool IsEnabled;
+        public bool IsRunning;
 
 
         private string _serviceName;
@@ -57,9 +57,9 @@ namespace ServiceManagement
         public event PropertyChangedEventHandler PropertyChanged = delegate { };
         #endregion
 
-        List<ServiceModelList> attributes;
+        List<ServiceDetailItem> attributes;
 
-        public List<ServiceModelList> Attributes
+        public List<ServiceDetailItem> Attributes
         {
             get => attributes;
             set
@@ -161,10 +161,9 @@ namespace ServiceManagement
 
         public async void LoadAttributes()
         {
-            attributes = new List<ServiceModelList>();
-            Attributes = new List<ServiceModelList>();
-            string afterfilterculture = "";
-            afterfilterculture = ShellQuote(GetServiceName().Trim());
+            attributes = new List<ServiceDetailItem>();
+            Attributes = new List<ServiceDetailItem>();
+            string quotedServiceName = ShellQuote(GetServiceName().Trim());
             SshCommand status = null;
             try
             {
@@ -176,7 +175,7 @@ namespace ServiceManagement
                     }
                     else
                     {
-                        status = App.sshconnection.RunCommand("net rpc -S " + ShellQuote(App.loginViewModel.Target) + " service status " + afterfilterculture + " -N");
+                        status = App.sshconnection.RunCommand("net rpc -S " + ShellQuote(App.loginViewModel.Target) + " service status " + quotedServiceName + " -N");
                     }
                 }
                 catch (Exception eCommand)
@@ -197,7 +196,7 @@ namespace ServiceManagement
                         string property = part[0];
                         if (property.Trim().Equals("SERVICE_NAME"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "SERVICE_NAME",
                                 Value = part[1].Trim()
@@ -206,7 +205,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("DISPLAY_NAME"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "DISPLAY_NAME",
                                 Value = part[1].Trim()
@@ -214,7 +213,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("TYPE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "TYPE",
                                 Value = part[1].Trim()
@@ -222,7 +221,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("STATE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "STATE",
                                 Value = part[1].Trim()
@@ -230,17 +229,17 @@ namespace ServiceManagement
 
                             if (part[1].Trim() == "Running" && part[1].Trim() != null)
                             {
-                                IsEnabled = true;
+                                IsRunning = true;
                             }
                             else
                             {
-                                IsEnabled = false;
+                                IsRunning = false;
                             }
                             SetServiceState(part[1].Trim());
                         }
                         else if (property.Trim().Equals("PID"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "PID",
                                 Value = part[1].Trim()
@@ -248,7 +247,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("START_TYPE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "START_TYPE",
                                 Value = part[1].Trim()
@@ -256,7 +255,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("BINARY_PATH_NAME"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "BINARY_PATH_NAME",
                                 Value = part[1].Trim()
@@ -264,7 +263,7 @@ namespace ServiceManagement
                         }
                         else if (property.Trim().Equals("EXIT_CODE"))
                         {
-                            Attributes.Add(new ServiceModelList
+                            Attributes.Add(new ServiceDetailItem
                             {
                                 Key = "EXIT_CODE",
                                 Value = part[1].Trim()

@@ -35,16 +35,16 @@ namespace ServiceMonitor
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsRefreshing)));
             }
         }
-        string noofUser;
-        public string NoOfUserString
+        string noOfServices;
+        public string NoOfServicesString
         {
-            get { return noofUser; }
+            get { return noOfServices; }
             set
             {
                 // Only the opening parenthesis is added here, so the view supplies the closing
                 // text; setting the same count again still raises the event.
-                noofUser = "(" + value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(NoOfUserString)));
+                noOfServices = "(" + value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(NoOfServicesString)));
             }
         }
         /// <summary>
@@ -76,7 +76,7 @@ namespace ServiceMonitor
             {
                 service = value;
                 // Null (no load has succeeded yet) counts as no services.
-                NoOfUserString = (service == null ? 0 : service.Count).ToString();
+                NoOfServicesString = (service == null ? 0 : service.Count).ToString();
                 // True for both null and an empty list, so a search with no hits shows the same
                 // empty state as a failed load.
                 HasNoProcess = (service == null || service.Count == 0) ? true : false;
@@ -100,12 +100,12 @@ namespace ServiceMonitor
         /// then another does not stack filters.
         /// </summary>
         private ObservableCollection<ServiceModels.ServiceViewModel> servicelist;
-        public ObservableCollection<ServiceModels.ServiceViewModel> GetSearchResults() 
+        public ObservableCollection<ServiceModels.ServiceViewModel> GetAllServices() 
         {
             return this.servicelist;
         }
         
-        public void SetSearchResults(ObservableCollection<ServiceModels.ServiceViewModel> value)
+        public void SetAllServices(ObservableCollection<ServiceModels.ServiceViewModel> value)
         {
             this.servicelist = value;
         }
@@ -130,9 +130,8 @@ namespace ServiceMonitor
 
                     if (App.loginViewModel.isWMI)
                     {
-                            var normalProcessList = @"tasklist /s " + App.loginViewModel.Target + @" /svc";
                             // get all running process
-                            sshCommand = App.sshconnection.RunCommand(normalProcessList);
+                            sshCommand = App.sshconnection.RunCommand(@"tasklist /s " + App.loginViewModel.Target + @" /svc");
                     }
                     else
                     {
@@ -170,14 +169,14 @@ namespace ServiceMonitor
                         string startType = string.Empty;
                         // Columns are split on runs of two or more spaces, so single spaces inside
                         // a display name stay in one column.
-                        var coumlns = Regex.Split(rawRow, @"\s{2,}");
+                        var columns = Regex.Split(rawRow, @"\s{2,}");
                         // A blank row or a row with fewer than four columns is skipped.
-                        if (coumlns.Length >= 4)
+                        if (columns.Length >= 4)
                         {
-                            name = coumlns[1];
-                            status = coumlns[0];
-                            display = coumlns[3];
-                            startType = coumlns[2];
+                            name = columns[1];
+                            status = columns[0];
+                            display = columns[3];
+                            startType = columns[2];
 
 
                             name = name.Trim();
@@ -212,7 +211,7 @@ namespace ServiceMonitor
                     Services = ServiceList;
                     // The full list becomes the search source only after a successful parse, so a
                     // failed refresh keeps searching the previous results.
-                    SetSearchResults(Services);
+                    SetAllServices(Services);
 
 
 
@@ -258,15 +257,14 @@ namespace ServiceMonitor
         void Search(string key) 
         {
             var term = key ?? string.Empty;
-            var stp = term.ToLower();
-            var sp = stp.Trim();
+            var searchTerm = term.ToLower().Trim();
             // Before any load there is nothing to search.
-            if (GetSearchResults() == null)
+            if (GetAllServices() == null)
                 return;
             // Matches on display name only, ignoring case, with the term trimmed; a null key
             // matches every service.
-            var searchItem = GetSearchResults().Where(process => process.DisplayName.ToLower().Contains(sp));
-            Services = new ObservableCollection<ServiceModels.ServiceViewModel>(searchItem);
+            var matches = GetAllServices().Where(service => service.DisplayName.ToLower().Contains(searchTerm));
+            Services = new ObservableCollection<ServiceModels.ServiceViewModel>(matches);
         }
         
     }

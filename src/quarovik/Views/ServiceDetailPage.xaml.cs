@@ -13,14 +13,14 @@ namespace quarovik.Views
     {
         ServiceViewModel viewModel;
 
-        public ServiceDetailPage(string _servicename)
+        public ServiceDetailPage(string serviceName)
         {
             InitializeComponent();
 
 
             Title = App.loginViewModel.Target;
             viewModel = new ServiceViewModel();
-            viewModel.SetServiceName(_servicename);
+            viewModel.SetServiceName(serviceName);
 
             NavigationPage.SetBackButtonTitle(this, "GoBack");
             viewModel.LoadAttributes();
@@ -29,18 +29,18 @@ namespace quarovik.Views
 
             BindingContext = viewModel;
 
-            // Only one of Start or Stop is shown, chosen by IsEnabled.
-            if (!viewModel.IsEnabled)
+            // Only one of Start or Stop is shown, chosen by IsRunning.
+            if (!viewModel.IsRunning)
                 btnStop.IsVisible = false;
             else
                 btnStart.IsVisible = false;
 
-            List<string> lists = new List<string>();
-            lists.Add("disabled");
-            lists.Add("automatic");
-            lists.Add("manual");
+            List<string> startupTypes = new List<string>();
+            startupTypes.Add("disabled");
+            startupTypes.Add("automatic");
+            startupTypes.Add("manual");
 
-            pkStartupType.ItemsSource = lists;
+            pkStartupType.ItemsSource = startupTypes;
 
             String item = viewModel.GetServiceState();
             if (viewModel.GetServiceState() == "auto")
