@@ -12,7 +12,7 @@ namespace quarovik.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EventLogDetailPage : ContentPage
 	{
-		private EventLogViewModel2 _eventLogDetailViewModel;
+		private EventLogDetailViewModel _eventLogDetailViewModel;
 		string logName;
 
 		static EventLogDetailPage()
@@ -30,7 +30,7 @@ namespace quarovik.Views
 			ApplyFieldTexts();
 
 			Title = App.loginViewModel.Target;
-			_eventLogDetailViewModel = new EventLogViewModel2();
+			_eventLogDetailViewModel = new EventLogDetailViewModel();
 			_eventLogDetailViewModel.Elog = _elogid;
 			NavigationPage.SetBackButtonTitle(this, StringTable.GetString(6558));
 			// Set after Elog is assigned.
