@@ -8,13 +8,13 @@ namespace quarovik.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ReportRDPPage : ContentPage
 	{
-        EventLogViewModel2 viewModel;
+        RemoteDesktopEventsViewModel viewModel;
 
         public ReportRDPPage(string category ,string numOfDays)
 		{
 			InitializeComponent ();
 			Title = App.loginViewModel.Target;
-			viewModel = new EventLogViewModel2();
+			viewModel = new RemoteDesktopEventsViewModel();
 			// Runs before BindingContext is set; category is never used.
 			viewModel.QueryEvents(numOfDays);
 

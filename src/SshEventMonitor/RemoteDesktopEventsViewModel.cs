@@ -10,14 +10,14 @@ namespace SshEventMonitor
 {
     using App = quarovik.App;
 
-    class EventLogViewModel2 : INotifyPropertyChanged
+    class RemoteDesktopEventsViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
         private string time;
         private List<EventLogEntry> filesystems;
         private bool _hasNoProcess;
 
-        public EventLogViewModel2()
+        public RemoteDesktopEventsViewModel()
         {
             PropertyChanged += (obj, e) => { };
         }
