@@ -14,7 +14,7 @@ namespace SshEventMonitor
     {
         public event PropertyChangedEventHandler PropertyChanged;
         private string time;
-        private List<EventLogEntry> filesystems;
+        private List<EventLogEntry> events;
         private bool _hasNoProcess;
 
         public RemoteDesktopEventsViewModel()
@@ -32,14 +32,14 @@ namespace SshEventMonitor
             }
         }
 
-        public List<EventLogEntry> Filesystems
+        public List<EventLogEntry> Events
         {
-            get { return filesystems; }
+            get { return events; }
             set
             {
-                filesystems = value;
-                HasNoProcess = filesystems == null || filesystems.Count == 0;
-                PropertyChanged(this, new PropertyChangedEventArgs(nameof(Filesystems)));
+                events = value;
+                HasNoProcess = events == null || events.Count == 0;
+                PropertyChanged(this, new PropertyChangedEventArgs(nameof(Events)));
             }
         }
 
@@ -95,7 +95,7 @@ namespace SshEventMonitor
                 Time = sw.Elapsed.TotalSeconds.ToString("n1") + " sec";
 
                 var outputLines = sshcmd.Result.Trim(new char[] { '\r', '\n' }).Split('\n');
-                var fs = new List<EventLogEntry>();
+                var entries = new List<EventLogEntry>();
                 if (outputLines.Length > 2)
                 {
                     for (var i = 2; i < outputLines.Length; i++)
@@ -108,7 +108,7 @@ namespace SshEventMonitor
                         var source = data[2].Trim();
                         var evtTime = data[3].Trim();
                         var message = data[4].Replace(StringTable.GetString(69330), StringTable.GetString(69380)).Trim();
-                        fs.Add(new EventLogEntry {
+                        entries.Add(new EventLogEntry {
                             User = username,
                             Session = session,
                             Source = source,
@@ -117,7 +117,7 @@ namespace SshEventMonitor
                         });
                     }
                 }
-                Filesystems = fs;
+                Events = entries;
             }
             catch (IndexOutOfRangeException)
             {

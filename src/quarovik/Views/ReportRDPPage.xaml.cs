@@ -20,9 +20,9 @@ namespace quarovik.Views
 
 			BindingContext = viewModel;
 			NavigationPage.SetBackButtonTitle(this, "");
-			// The list gets its items in code and in XAML through the Filesystems binding; both
+			// The list gets its items in code and in XAML through the Events binding; both
 			// point at the same view model collection.
-			ListView.ItemsSource = viewModel.Filesystems;
+			ListView.ItemsSource = viewModel.Events;
 		}
 	}
 }
