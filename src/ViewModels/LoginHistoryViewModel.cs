@@ -14,7 +14,7 @@ namespace ViewModels
     {
         public event PropertyChangedEventHandler PropertyChanged;
         private string time;
-        private List<LogonSession> filesystems;
+        private List<LogonSession> logons;
         private bool _hasNoProcess;
 
         public LoginHistoryViewModel()
@@ -32,14 +32,14 @@ namespace ViewModels
             }
         }
 
-        public List<LogonSession> Filesystems
+        public List<LogonSession> Logons
         {
-            get { return filesystems; }
+            get { return logons; }
             set
             {
-                filesystems = value;
-                HasNoProcess = filesystems == null || filesystems.Count == 0;
-                PropertyChanged(this, new PropertyChangedEventArgs(nameof(Filesystems)));
+                logons = value;
+                HasNoProcess = logons == null || logons.Count == 0;
+                PropertyChanged(this, new PropertyChangedEventArgs(nameof(Logons)));
             }
         }
 
@@ -129,7 +129,7 @@ namespace ViewModels
                         });
                     }
                 }
-                Filesystems = sessions;
+                Logons = sessions;
             }
             catch (IndexOutOfRangeException)
             {

@@ -20,7 +20,7 @@ namespace quarovik.Views
                 NavigationPage.SetBackButtonTitle(this, "");
                 // Replaces the XAML ItemsSource binding with a direct collection reference;
                 // category is never used here.
-                myList.ItemsSource = viewModel.Filesystems;
+                myList.ItemsSource = viewModel.Logons;
 		}
     }
 }
