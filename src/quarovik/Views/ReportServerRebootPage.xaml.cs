@@ -8,7 +8,7 @@ namespace quarovik.Views
     [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class ReportServerRebootPage : ContentPage
     {
-        FilesystemViewModel viewModel;
+        ServerRebootViewModel viewModel;
         /// <summary>
         /// category is accepted but never read; only numOfDays reaches the view model, passed
         /// through as the string it arrived as.
@@ -17,7 +17,7 @@ namespace quarovik.Views
         {
             InitializeComponent();
             Title = App.loginViewModel.Target;
-            viewModel = new FilesystemViewModel();
+            viewModel = new ServerRebootViewModel();
             viewModel.RefreshFilesystems(numOfDays);
             BindingContext = viewModel;
             // An empty back title keeps the next page's back button from showing this server name.

@@ -7,7 +7,7 @@ using EventRecords;
 using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Logview-Viewmodel
 	using App = quarovik.App;
 
-	internal class FilesystemViewModel : INotifyPropertyChanged
+	internal class ServerRebootViewModel : INotifyPropertyChanged
     {
 
 		// Eventhandler implementieren
