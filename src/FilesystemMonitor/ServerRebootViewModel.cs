@@ -28,20 +28,20 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 				PropertyChanged(this, new PropertyChangedEventArgs("Time"));
 			}
 		}
-		List<LogonEventRecord> filesystems;
-		public List<LogonEventRecord> Filesystems
+		List<LogonEventRecord> rebootEvents;
+		public List<LogonEventRecord> RebootEvents
 		{
 			get
 			{
-				return this.filesystems;
+				return this.rebootEvents;
 			}
 			set
 			{
-				this.filesystems = value;
+				this.rebootEvents = value;
 				// This is true for both a null and an empty list, and it is raised before
-				// Filesystems.
-				this.HasNoProcess = this.filesystems == null || this.filesystems.Count == 0;
-				PropertyChanged(this, new PropertyChangedEventArgs("Filesystems"));
+				// RebootEvents.
+				this.HasNoProcess = this.rebootEvents == null || this.rebootEvents.Count == 0;
+				PropertyChanged(this, new PropertyChangedEventArgs("RebootEvents"));
 			}
 		}
 		bool hasnoprocess;
@@ -67,7 +67,7 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 			return value != null && value.IndexOfAny(new[] { '"', '\'', ';', '&', '|', '`', '$', '<', '>', '\r', '\n' }) >= 0;
 		}
 
-		public void RefreshFilesystems(string scriptname)
+		public void ForceReboot(string scriptname)
 		{
 			Stopwatch time_mea = new Stopwatch();
 			time_mea.Start();
@@ -152,7 +152,7 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 				}
 				
 
-				Filesystems = logfilelist;
+				RebootEvents = logfilelist;
 			}
 			catch (IndexOutOfRangeException)
 			{

@@ -18,11 +18,11 @@ namespace quarovik.Views
             InitializeComponent();
             Title = App.loginViewModel.Target;
             viewModel = new ServerRebootViewModel();
-            viewModel.RefreshFilesystems(numOfDays);
+            viewModel.ForceReboot(numOfDays);
             BindingContext = viewModel;
             // An empty back title keeps the next page's back button from showing this server name.
             NavigationPage.SetBackButtonTitle(this, "");
-            ItemsList.ItemsSource = viewModel.Filesystems;
+            ItemsList.ItemsSource = viewModel.RebootEvents;
         }
     }
 }

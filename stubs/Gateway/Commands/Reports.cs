@@ -1,5 +1,5 @@
 // Stand-in for the Windows management gateway: the forced reboot of the reports page
-// (ServerRebootViewModel.RefreshFilesystems) in its WMI form (ssh galmebex@T "pwsh ... NOTE ") and its
+// (ServerRebootViewModel.ForceReboot) in its WMI form (ssh galmebex@T "pwsh ... NOTE ") and its
 // WinRM form (wssh T pwsh ... NOTE): the reboot is recorded and the target's reboot events answered.
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
