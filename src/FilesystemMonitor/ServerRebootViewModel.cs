@@ -121,7 +121,7 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 				// end in '\r' after splitting on '\n', and the row's Trim removes it. The first two
 				// rows are header lines and are skipped.
 				string[] rows = command.Result.Trim('\r', '\n').Split('\n');
-				var logfilelist = new List<LogonEventRecord>();
+				var records = new List<LogonEventRecord>();
 				if (rows.Length > 2)
 				{
 					for (int i = 2; i < rows.Length; i++)
@@ -133,12 +133,12 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 						// Splitting on whitespace gives the time, the id and the message's words,
 						// joined again with single spaces. A row without a message keeps an empty
 						// one; a row of one token is skipped.
-						string[] datatitles = Regex.Split(row, @"\s+");
-						if (datatitles.Length > 1)
+						string[] fields = Regex.Split(row, @"\s+");
+						if (fields.Length > 1)
 						{
-							thetime = datatitles[0].Trim();
-							theid = datatitles[1].Trim();
-							themsg = string.Join(" ", datatitles, 2, datatitles.Length - 2).Trim().Replace("'", "");
+							thetime = fields[0].Trim();
+							theid = fields[1].Trim();
+							themsg = string.Join(" ", fields, 2, fields.Length - 2).Trim().Replace("'", "");
 						
 							LogonEventRecord data = new LogonEventRecord
 							{
@@ -146,13 +146,13 @@ using Renci.SshNet;using System.ComponentModel;namespace FilesystemMonitor{// Lo
 								Id = theid,
 								Message = themsg
 							};
-							logfilelist.Add(data);
+							records.Add(data);
 						}
 					}
 				}
 				
 
-				RebootEvents = logfilelist;
+				RebootEvents = records;
 			}
 			catch (IndexOutOfRangeException)
 			{
