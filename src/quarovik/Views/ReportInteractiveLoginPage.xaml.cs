@@ -8,12 +8,12 @@ namespace quarovik.Views
     public partial class ReportInteractiveLoginPage : ContentPage
     {
         LoginHistoryViewModel viewModel;
-        public ReportInteractiveLoginPage (string category,string numOfDays)
+        public ReportInteractiveLoginPage (string category,string message)
 		{
 			InitializeComponent ();
                 Title = App.loginViewModel.Target;
 			viewModel = new LoginHistoryViewModel();
-                viewModel.QueryLogons(numOfDays);
+                viewModel.QueryLogons(message);
                 BindingContext = viewModel;
                 // Empty back title keeps the next page's back button from showing this page's
                 // title.

@@ -10,13 +10,13 @@ namespace quarovik.Views
 	{
         RemoteDesktopEventsViewModel viewModel;
 
-        public ReportRDPPage(string category ,string numOfDays)
+        public ReportRDPPage(string category ,string message)
 		{
 			InitializeComponent ();
 			Title = App.loginViewModel.Target;
 			viewModel = new RemoteDesktopEventsViewModel();
 			// Runs before BindingContext is set; category is never used.
-			viewModel.QueryEvents(numOfDays);
+			viewModel.QueryEvents(message);
 
 			BindingContext = viewModel;
 			NavigationPage.SetBackButtonTitle(this, "");

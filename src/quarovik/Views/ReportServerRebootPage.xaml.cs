@@ -10,15 +10,15 @@ namespace quarovik.Views
     {
         ServerRebootViewModel viewModel;
         /// <summary>
-        /// category is accepted but never read; only numOfDays reaches the view model, passed
+        /// category is accepted but never read; only message reaches the view model, passed
         /// through as the string it arrived as.
         /// </summary>
-        public ReportServerRebootPage(string category, string numOfDays)
+        public ReportServerRebootPage(string category, string message)
         {
             InitializeComponent();
             Title = App.loginViewModel.Target;
             viewModel = new ServerRebootViewModel();
-            viewModel.ForceReboot(numOfDays);
+            viewModel.ForceReboot(message);
             BindingContext = viewModel;
             // An empty back title keeps the next page's back button from showing this server name.
             NavigationPage.SetBackButtonTitle(this, "");
