@@ -61,7 +61,7 @@ namespace quarovik.Views
             if (e.SelectedItem != null)
             {
                 var listitem = (ListMenuItem)e.SelectedItem;
-                string menu = (string)listitem.Title;
+                string menu = listitem.Title;
 
                 // Branches match on the exact Title strings set in the constructor, so renaming a
                 // menu title there silently stops its navigation. No item carries the title "App
@@ -71,7 +71,7 @@ namespace quarovik.Views
                     if (msg == "")
                         msg = "Remote Desktop Issue Report";
 
-                    using (var config = UserDialogs.Instance.Loading("sending report", null, null, true))
+                    using (var loading = UserDialogs.Instance.Loading("sending report", null, null, true))
                     {
                         // The short delay gives the loading notice a chance to appear; the push is
                         // not awaited, so the notice is disposed as soon as navigation starts.
@@ -85,7 +85,7 @@ namespace quarovik.Views
                     if (msg == "")
                         msg = "Windows Interactive Login Issue Report";
 
-                    using (var config = UserDialogs.Instance.Loading("sending report", null, null, true))
+                    using (var loading = UserDialogs.Instance.Loading("sending report", null, null, true))
                     {
                         await Task.Delay(100);
 
@@ -97,7 +97,7 @@ namespace quarovik.Views
                     if (msg == "")
                         msg = "Force Windows Reboot";
 
-                    using (var config = UserDialogs.Instance.Loading("sending report", null, null, true))
+                    using (var loading = UserDialogs.Instance.Loading("sending report", null, null, true))
                     {
                         await Task.Delay(100);
 
@@ -106,7 +106,7 @@ namespace quarovik.Views
                 }
                 else if (menu == "App is hanging")
                 {
-                    using (var config = UserDialogs.Instance.Loading("sending report", null, null, true))
+                    using (var loading = UserDialogs.Instance.Loading("sending report", null, null, true))
                     {
                         await Task.Delay(100);
 
