@@ -20,7 +20,7 @@ namespace quarovik.Views
 			StringTable.InitializeStatics();
 		}
 
-		public EventLogDetailPage(EventLogModel _elogid, string _logname)
+		public EventLogDetailPage(EventLogModel _elog, string _logname)
 		{
 			StringTable.Initialize();
 			AppInitializer.Initialize();
@@ -31,7 +31,7 @@ namespace quarovik.Views
 
 			Title = App.loginViewModel.Target;
 			_eventLogDetailViewModel = new EventLogDetailViewModel();
-			_eventLogDetailViewModel.Elog = _elogid;
+			_eventLogDetailViewModel.Elog = _elog;
 			NavigationPage.SetBackButtonTitle(this, StringTable.GetString(6558));
 			// Set after Elog is assigned.
 			BindingContext = _eventLogDetailViewModel;
