@@ -106,7 +106,6 @@ namespace quarovik.Views
             // Hands the updated view model back to the event log page before the modal closes.
             EventLogPage.ViewModel = _viewMd;
             Application.Current.MainPage.Navigation.PopModalAsync();
-            int modalCount = Navigation.ModalStack.Count;
 
         }
 
