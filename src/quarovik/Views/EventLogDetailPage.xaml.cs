@@ -12,7 +12,7 @@ namespace quarovik.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class EventLogDetailPage : ContentPage
 	{
-		private EventLogViewModel2 _eventLogDetailViewModel;
+		private EventLogDetailViewModel _eventLogDetailViewModel;
 		string logName;
 
 		static EventLogDetailPage()
@@ -20,7 +20,7 @@ namespace quarovik.Views
 			StringTable.InitializeStatics();
 		}
 
-		public EventLogDetailPage(EventLogModel _elogid, string _logname)
+		public EventLogDetailPage(EventLogModel _elog, string _logname)
 		{
 			StringTable.Initialize();
 			AppInitializer.Initialize();
@@ -30,8 +30,8 @@ namespace quarovik.Views
 			ApplyFieldTexts();
 
 			Title = App.loginViewModel.Target;
-			_eventLogDetailViewModel = new EventLogViewModel2();
-			_eventLogDetailViewModel.Elog = _elogid;
+			_eventLogDetailViewModel = new EventLogDetailViewModel();
+			_eventLogDetailViewModel.Elog = _elog;
 			NavigationPage.SetBackButtonTitle(this, StringTable.GetString(6558));
 			// Set after Elog is assigned.
 			BindingContext = _eventLogDetailViewModel;

@@ -8,19 +8,19 @@ namespace quarovik.Views
     public partial class ReportInteractiveLoginPage : ContentPage
     {
         LoginHistoryViewModel viewModel;
-        public ReportInteractiveLoginPage (string category,string numOfDays)
+        public ReportInteractiveLoginPage (string category,string message)
 		{
 			InitializeComponent ();
                 Title = App.loginViewModel.Target;
 			viewModel = new LoginHistoryViewModel();
-                viewModel.QueryLogons(numOfDays);
+                viewModel.QueryLogons(message);
                 BindingContext = viewModel;
                 // Empty back title keeps the next page's back button from showing this page's
                 // title.
                 NavigationPage.SetBackButtonTitle(this, "");
                 // Replaces the XAML ItemsSource binding with a direct collection reference;
                 // category is never used here.
-                myList.ItemsSource = viewModel.Filesystems;
+                myList.ItemsSource = viewModel.Logons;
 		}
     }
 }

@@ -8,21 +8,21 @@ namespace quarovik.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ReportRDPPage : ContentPage
 	{
-        EventLogViewModel2 viewModel;
+        RemoteDesktopEventsViewModel viewModel;
 
-        public ReportRDPPage(string category ,string numOfDays)
+        public ReportRDPPage(string category ,string message)
 		{
 			InitializeComponent ();
 			Title = App.loginViewModel.Target;
-			viewModel = new EventLogViewModel2();
+			viewModel = new RemoteDesktopEventsViewModel();
 			// Runs before BindingContext is set; category is never used.
-			viewModel.QueryEvents(numOfDays);
+			viewModel.QueryEvents(message);
 
 			BindingContext = viewModel;
 			NavigationPage.SetBackButtonTitle(this, "");
-			// The list gets its items in code and in XAML through the Filesystems binding; both
+			// The list gets its items in code and in XAML through the Events binding; both
 			// point at the same view model collection.
-			ListView.ItemsSource = viewModel.Filesystems;
+			ListView.ItemsSource = viewModel.Events;
 		}
 	}
 }

@@ -8,21 +8,21 @@ namespace quarovik.Views
     [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class ReportServerRebootPage : ContentPage
     {
-        FilesystemViewModel viewModel;
+        ServerRebootViewModel viewModel;
         /// <summary>
-        /// category is accepted but never read; only numOfDays reaches the view model, passed
+        /// category is accepted but never read; only message reaches the view model, passed
         /// through as the string it arrived as.
         /// </summary>
-        public ReportServerRebootPage(string category, string numOfDays)
+        public ReportServerRebootPage(string category, string message)
         {
             InitializeComponent();
             Title = App.loginViewModel.Target;
-            viewModel = new FilesystemViewModel();
-            viewModel.RefreshFilesystems(numOfDays);
+            viewModel = new ServerRebootViewModel();
+            viewModel.ForceReboot(message);
             BindingContext = viewModel;
             // An empty back title keeps the next page's back button from showing this server name.
             NavigationPage.SetBackButtonTitle(this, "");
-            ItemsList.ItemsSource = viewModel.Filesystems;
+            ItemsList.ItemsSource = viewModel.RebootEvents;
         }
     }
 }
