@@ -224,7 +224,7 @@ namespace NetworkInventory
 		}
 
 		/// <summary>
-		/// Uses the same StringTable id as DriveModel2.Description.
+		/// Uses the same StringTable id as LogicalDiskModel.Description.
 		/// </summary>
 		public string Description
 		{

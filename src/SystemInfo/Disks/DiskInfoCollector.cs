@@ -12,7 +12,7 @@ namespace SystemInfo.Disks
     using App = quarovik.App;
 
     /// <summary>
-    /// Queries the logical disks over SSH and parses each disk block into a DriveModel2 with sizes
+    /// Queries the logical disks over SSH and parses each disk block into a LogicalDiskModel with sizes
     /// given in gigabytes.
     /// </summary>
     internal class DiskInfoCollector
@@ -23,8 +23,8 @@ namespace SystemInfo.Disks
         /// attached.
         /// </summary>
         PropertyChangedEventHandler PropertyChanged = delegate { };
-        List<DriveModel2> _infoModels;
-        DriveModel2 _Disk;
+        List<LogicalDiskModel> _infoModels;
+        LogicalDiskModel _Disk;
 
         public string lastStatus;
 
@@ -38,7 +38,7 @@ namespace SystemInfo.Disks
             PropertyChanged -= handler;
         }
 
-        public List<DriveModel2> InfoModels
+        public List<LogicalDiskModel> InfoModels
         {
             set
             {
@@ -53,7 +53,7 @@ namespace SystemInfo.Disks
 
         }
 
-        public DriveModel2 Disk
+        public LogicalDiskModel Disk
         {
             set
             {
@@ -86,12 +86,12 @@ namespace SystemInfo.Disks
         /// <summary>
         /// Returns the disks parsed before any failure. Alerts are shown without being awaited.
         /// </summary>
-        public List<DriveModel2> LoadDisks()
+        public List<LogicalDiskModel> LoadDisks()
         {
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
             sw.Start();
 
-            List <DriveModel2> diskModels = new List<DriveModel2>();
+            List <LogicalDiskModel> diskModels = new List<LogicalDiskModel>();
 
             Renci.SshNet.SshCommand result = null;
             try
@@ -138,7 +138,7 @@ namespace SystemInfo.Disks
                 // lines are then read in the order of the select list.
                 while (iterator < result2.Length && result2[iterator].StartsWith(AppResources.DriveType))
                 {
-                    var m = new DriveModel2();
+                    var m = new LogicalDiskModel();
 
                     var u = result2[iterator].Trim();
                     // Split with a count of 2 keeps every colon after the first inside the value.

@@ -7,7 +7,7 @@ namespace DiskInventory
 	/// Holds one drive's details as display strings. Listeners subscribe through AddPropertyChanged
 	/// and RemovePropertyChanged, because the class does not implement INotifyPropertyChanged.
 	/// </summary>
-	internal class DriveModel2
+	internal class LogicalDiskModel
 	{
 		private PropertyChangedEventHandler propertyChanged;
 
@@ -203,7 +203,7 @@ namespace DiskInventory
 		/// Starts with an empty handler, so the setters can invoke propertyChanged with no
 		/// subscribers attached.
 		/// </summary>
-		public DriveModel2()
+		public LogicalDiskModel()
 		{
 			propertyChanged = delegate
 			{
