@@ -8,7 +8,7 @@ namespace quarovik.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OSDetailPage : ContentPage
     {
-        private readonly SystemInfoViewModel2 _viewModel = new SystemInfoViewModel2();
+        private readonly OSDetailViewModel _viewModel = new OSDetailViewModel();
         public OSDetailPage()
         {
             InitializeComponent();

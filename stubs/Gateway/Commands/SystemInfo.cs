@@ -1,5 +1,5 @@
 // Stand-in for the Windows management gateway: a target's system information, each in its WMI and its
-// WinRM form: OS facts (SystemInfoViewModel2: the gateway's own "os" lines, then the target's "os"),
+// WinRM form: OS facts (OSDetailViewModel: the gateway's own "os" lines, then the target's "os"),
 // local users (LocalUserCollector, "users"), adapters (NetworkInfoCollector, "adapters"), logical disks
 // (DiskInfoCollector, "logicalDisks"), sessions (UserSessionViewModel, "sessions"; the WinRM form names
 // no target, so it lists the gateway's own), a group's members (net localgroup, "groups"), and the

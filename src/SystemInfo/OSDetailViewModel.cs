@@ -18,7 +18,7 @@ namespace SystemInfo
 {
     using App = quarovik.App;
 
-    internal class SystemInfoViewModel2 : INotifyPropertyChanged
+    internal class OSDetailViewModel : INotifyPropertyChanged
     {
         ObservableCollection<OSModelGroup> _infoModels;
         public ObservableCollection<OSModelGroup> InfoModels
