@@ -7,12 +7,12 @@ namespace quarovik.Views.ComputerManagement
 {
 	public partial class GPUpdatePage : ContentPage
 	{
-		MonitorViewModel gpupdate;
+		GPUpdateViewModel gpupdate;
 		public GPUpdatePage()
 		{
 			InitializeComponent();
 			Title = App.loginViewModel.Target;
-			gpupdate = new MonitorViewModel();
+			gpupdate = new GPUpdateViewModel();
 			// The refresh is started without awaiting, so the page may first show an empty GPUOutput
 			// that fills in when the binding updates.
 			gpupdate.RefreshAsync();

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 
 namespace GpuMonitor
 {
-	internal class MonitorViewModel : INotifyPropertyChanged
+	internal class GPUpdateViewModel : INotifyPropertyChanged
 	{
 		/// <summary>
 		/// Characters the shell treats as separators, substitution, quoting or redirection; a
