@@ -23,8 +23,8 @@ namespace UserSessions
     {
         public string Text;
 
-        List<StatusViewModel> _infoModels;
-        public List<StatusViewModel> InfoModels
+        List<UserSessionModel> _infoModels;
+        public List<UserSessionModel> InfoModels
         {
             get { return _infoModels; }
             set { _infoModels = value; HasNoProcess = _infoModels == null || _infoModels.Count == 0; PropertyChanged.Invoke(this, new PropertyChangedEventArgs("InfoModels")); }
@@ -37,11 +37,11 @@ namespace UserSessions
             set { _hasNoProcess = value; PropertyChanged.Invoke(this, new PropertyChangedEventArgs("HasNoProcess")); }
         }
 
-        public List<StatusViewModel> LoadSessions()
+        public List<UserSessionModel> LoadSessions()
         {
             Stopwatch stopwatch = new Stopwatch();
             stopwatch.Start();
-            List <StatusViewModel> procinfomodels = new List<StatusViewModel>();
+            List <UserSessionModel> sessions = new List<UserSessionModel>();
 
             SshCommand result = null;
 
@@ -64,7 +64,7 @@ namespace UserSessions
                 catch (Exception)
                 {
                     Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "Error executing command/s. There is something wrong with the connection or the remote server. Please report this issue in GitHub.", "OK");
-                    return procinfomodels;
+                    return sessions;
                 }
 
                 stopwatch.Stop();
@@ -72,7 +72,7 @@ namespace UserSessions
                 string commandresults = result.Result;
 
                 if (commandresults == "")
-                    return procinfomodels;
+                    return sessions;
 
                 string[] lines = commandresults.Trim(new Char[] { '\r', '\n' }).Split('\n');
 
@@ -85,12 +85,12 @@ namespace UserSessions
                     string username = properties[3];
                     string pid = properties[1].ToString();
 
-                    StatusViewModel procinfomodel = new StatusViewModel();
-                    procinfomodel.Id = pid;
-                    procinfomodel.UserName = username;
-                    procinfomodel.State = properties[5];
+                    UserSessionModel session = new UserSessionModel();
+                    session.Id = pid;
+                    session.UserName = username;
+                    session.State = properties[5];
 
-                    procinfomodels.Add(procinfomodel);
+                    sessions.Add(session);
                 }
             }
             catch (IndexOutOfRangeException)
@@ -106,7 +106,7 @@ namespace UserSessions
                 Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "An error has occured.", "OK");
             }
 
-            return procinfomodels;
+            return sessions;
         }
 
         public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };

@@ -12,22 +12,22 @@ namespace quarovik.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class RDPSessionPage : ContentPage
 	{
-		UserSessionViewModel observableComputerManagement;
+		UserSessionViewModel viewModel;
 		public RDPSessionPage(string category)
 		{
 			InitializeComponent();
 			Title = App.loginViewModel.Target;
-			observableComputerManagement = new UserSessionViewModel();
+			viewModel = new UserSessionViewModel();
 			// Sessions are loaded in the constructor, before the page is shown.
-			observableComputerManagement.InfoModels = observableComputerManagement.LoadSessions();
-			BindingContext = observableComputerManagement;
+			viewModel.InfoModels = viewModel.LoadSessions();
+			BindingContext = viewModel;
 			NavigationPage.SetBackButtonTitle(this, "RDP Session");
 		}
 		private async void Button_Clicked(object sender, EventArgs e)
 		{
 			// CommandParameter is bound to the row's item, so this is the session shown in that
 			// row.
-			StatusViewModel computerManagementModel = (StatusViewModel)((Button)sender).CommandParameter;
+			UserSessionModel session = (UserSessionModel)((Button)sender).CommandParameter;
 			string action = await this.DisplayActionSheet("Action Menu", "Cancel", "Remote"
 				);
 
@@ -39,7 +39,7 @@ namespace quarovik.Views
 					{
 						// Both the user id and the target are quoted so that neither is parsed as
 						// PowerShell syntax. Exit status 0 counts as success.
-						if (App.sshconnection.RunCommand("Get-LocalUser " + QuoteArgument(computerManagementModel.Id) + " | Remove-LocalUser" + " -ComputerName " + QuoteArgument(App.loginViewModel.Target)).ExitStatus == int.Parse(0x0 + ""))
+						if (App.sshconnection.RunCommand("Get-LocalUser " + QuoteArgument(session.Id) + " | Remove-LocalUser" + " -ComputerName " + QuoteArgument(App.loginViewModel.Target)).ExitStatus == int.Parse(0x0 + ""))
 						{
 							UserDialogs.Instance.Toast(new ToastConfig("Remote successful"));
 						}

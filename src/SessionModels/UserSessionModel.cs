@@ -10,7 +10,7 @@ namespace SessionModels
 	/// Holds one logged-in session's id, user name and state, and raises a change notification
 	/// after each assignment.
 	/// </summary>
-	internal class StatusViewModel
+	internal class UserSessionModel
 	{
 		/// <summary>
 		/// Starts as an empty delegate, so the setters can invoke it without a null check even when
