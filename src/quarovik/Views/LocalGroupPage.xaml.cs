@@ -34,15 +34,15 @@ namespace quarovik.Views
 			this.listView.SelectedItem = null;
 		}
 
-		private void OnSelected(object e, SelectedItemChangedEventArgs i)
+		private void OnSelected(object sender, SelectedItemChangedEventArgs e)
 		{
 			// Setting SelectedItem to null in OnAppearing raises ItemSelected with null, so that
 			// call must not navigate.
-			if (i.SelectedItem == null)
+			if (e.SelectedItem == null)
 			{
 				return;
 			}
-			Models.LocalGroupModel p = (Models.LocalGroupModel)i.SelectedItem;
+			Models.LocalGroupModel p = (Models.LocalGroupModel)e.SelectedItem;
 			Application.Current.MainPage.Navigation.PushAsync(new LocalGroupDetailPage(p));
 		}
 

@@ -76,18 +76,18 @@ namespace quarovik.Views
         /// Dispatches on the item's Title string, so each literal below must match a Title in
         /// menuItems exactly; a title with no matching branch does nothing when tapped.
         /// </summary>
-        async void MenuListSelect(object e, SelectedItemChangedEventArgs i)  // マイメニューリストの各項目に割り当てる遷移先を記述
+        async void MenuListSelect(object sender, SelectedItemChangedEventArgs e)  // マイメニューリストの各項目に割り当てる遷移先を記述
         {
 
-            if (i.SelectedItem == null) return;
+            if (e.SelectedItem == null) return;
 
-            var menuListSelect = (ListMenuItem)i.SelectedItem;
+            var menuItem = (ListMenuItem)e.SelectedItem;
 
             // Clearing the selection re-raises ItemSelected with a null item, which the check
             // above swallows; it also lets the same row be tapped again after returning.
             MenuList.SelectedItem = null;
 
-            string tappedMenu = menuListSelect.Title;
+            string tappedMenu = menuItem.Title;
 
             if (tappedMenu == "OS情報")
             {
