@@ -78,8 +78,7 @@ namespace GpuMonitor
 				// example 1.234 seconds.
 				stopwatch.Stop();
 				this.Time = stopwatch.Elapsed.TotalSeconds.ToString(Localization.StringTable.GetString(2754)) + Localization.StringTable.GetString(2766);
-				string output = command.Result;
-				this.GPUOutput = output;
+				this.GPUOutput = command.Result;
 			}
 			catch (IndexOutOfRangeException)
 			{

@@ -56,9 +56,7 @@ namespace UserSessions
                     }
                     else
                     {
-                        string processcommandline = "Get-Process -IncludeUserName";
-
-                        result = App.sshconnection.RunCommand("$processes=" + processcommandline +";foreach ($item in $processes) { $path = $($item.Path); $result = Get-WmiObject -Class Win32_Process -Filter \"ProcessId = '$($item.Id)'\" | Select-Object GetOwner;$properties = $result.GetOwner();if ([string]::IsNullOrWhiteSpace($properties.Domain)) { $path = \"$($properties.User)\\$($path)\" } else { $path = \"$($properties.Domain)\\$($properties.User)\\$($path)\"}; echo \"id|$($item.Id)|name|$($item.ProcessName)|owner|$($path)|path|$($item.Path)\"; };");
+                        result = App.sshconnection.RunCommand("$processes=Get-Process -IncludeUserName;foreach ($item in $processes) { $path = $($item.Path); $result = Get-WmiObject -Class Win32_Process -Filter \"ProcessId = '$($item.Id)'\" | Select-Object GetOwner;$properties = $result.GetOwner();if ([string]::IsNullOrWhiteSpace($properties.Domain)) { $path = \"$($properties.User)\\$($path)\" } else { $path = \"$($properties.Domain)\\$($properties.User)\\$($path)\"}; echo \"id|$($item.Id)|name|$($item.ProcessName)|owner|$($path)|path|$($item.Path)\"; };");
                     }
                 }
                 catch (Exception)
@@ -83,7 +81,7 @@ namespace UserSessions
                     string[] properties = line.Split('|');
 
                     string username = properties[3];
-                    string pid = properties[1].ToString();
+                    string pid = properties[1];
 
                     UserSessionModel session = new UserSessionModel();
                     session.Id = pid;

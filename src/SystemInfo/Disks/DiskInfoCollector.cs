@@ -131,9 +131,6 @@ namespace SystemInfo.Disks
                 string[] result2 = result.Result.Trim('\r', '\n').Split('\n');
                 int iterator = 0;
 
-                OSModelGroup osModelGroup = new OSModelGroup();
-                ObservableCollection<OSModel> osModels = new ObservableCollection<OSModel>();
-
                 // A block starts at a line beginning with the DriveType resource text. Nine field
                 // lines are then read in the order of the select list.
                 while (iterator < result2.Length && result2[iterator].StartsWith(AppResources.DriveType))

@@ -139,9 +139,6 @@ namespace SystemInfo.Network
                 string[] result2 = result.Result.Trim('\r', '\n').Split('\n');
                 int iterator = 0;
 
-                OSModelGroup osModelGroup = new OSModelGroup();
-                ObservableCollection<OSModel> osModels = new ObservableCollection<OSModel>();
-
                 // A record starts at a line beginning with the IPAddress resource text. Fourteen
                 // lines then follow in the exact order of the select list.
                 while (iterator < result2.Length && result2[iterator].StartsWith(AppResources.IPAddress))

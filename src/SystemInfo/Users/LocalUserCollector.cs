@@ -123,9 +123,6 @@ namespace SystemInfo.Users
                 string[] result2 = result.Result.Trim('\r', '\n').Split('\n');
                 int iterator = 0;
 
-                OSModelGroup osModelGroup = new OSModelGroup();
-                ObservableCollection<OSModel> osModels = new ObservableCollection<OSModel>();
-
                 // A record starts at a line beginning with the AccountType resource text. If the
                 // first line does not match, no users are read and the result is empty.
                 while (iterator < result2.Length && result2[iterator].StartsWith(AppResources.AccountType))

@@ -103,8 +103,7 @@ namespace quarovik.ViewModels
             }
             else if (categoryChosen == "UPTIME")
             {
-                var pt2 = "LastBootUpTime";
-                sshCommand = App.sshconnection.RunCommand(@"wmic /node:" + App.loginViewModel.Target + @" path Win32_OperatingSystem Get " + pt2 + @" /VALUE");
+                sshCommand = App.sshconnection.RunCommand(@"wmic /node:" + App.loginViewModel.Target + @" path Win32_OperatingSystem Get LastBootUpTime /VALUE");
             }
 
             stopwatch.Stop();

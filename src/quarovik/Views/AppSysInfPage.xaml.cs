@@ -38,11 +38,11 @@ namespace quarovik.Views
         {
             // Setting SelectedItem to null raises ItemSelected with a null item; returning here
             // stops that from pushing a page.
-            if ((e.SelectedItem == null))
+            if (e.SelectedItem == null)
             {
                 return;
             }
-            AppSysInfModel p = ((AppSysInfModel)(e.SelectedItem));
+            AppSysInfModel p = (AppSysInfModel)e.SelectedItem;
             Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new AppSysInfDetailPage(p));
         }
     }

@@ -20,8 +20,7 @@ namespace quarovik.Views
             model = infModel;
 
             // Members are fetched synchronously while the page is built.
-            var data = getMembers();
-            lstDataItems.ItemsSource = data;
+            lstDataItems.ItemsSource = getMembers();
         }
 
         public List<string> getMembers()
