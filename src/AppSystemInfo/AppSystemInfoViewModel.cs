@@ -128,9 +128,9 @@ namespace AppSystemInfo
                 while (index < infoStr.Length && infoStr[index].StartsWith(StringTable.GetString(6988)))
                 {
                     AppSysInfModel dItemModel = new AppSysInfModel();
-                    dItemModel.theModelList = new List<AppSysInfModelList>();
+                    dItemModel.theModelList = new List<DetailRowModel>();
 
-                    AppSysInfModelList dInfModel = new AppSysInfModelList();
+                    DetailRowModel dInfModel = new DetailRowModel();
                     string SoftwareName = infoStr[index].Trim();
                     // A split limited to 2 parts keeps colons inside the value: "Path: C:\x" gives
                     // key "Path" and value "C:\x". A line with no colon, or a block with fewer
@@ -142,28 +142,28 @@ namespace AppSystemInfo
                     dItemModel.Name = dInfModel.Value;
 
 
-                    AppSysInfModelList dInfModel2 = new AppSysInfModelList();
+                    DetailRowModel dInfModel2 = new DetailRowModel();
                     string DisplayVersion = infoStr[index].Trim();
                     dInfModel2.Key = DisplayVersion.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel2.Value = DisplayVersion.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
                     dItemModel.theModelList.Add(dInfModel2);
 
-                    AppSysInfModelList dInfModel3 = new AppSysInfModelList();
+                    DetailRowModel dInfModel3 = new DetailRowModel();
                     string InstallLocation = infoStr[index].Trim();
                     dInfModel3.Key = InstallLocation.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel3.Value = InstallLocation.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
                     dItemModel.theModelList.Add(dInfModel3);
 
-                    AppSysInfModelList dInfModelExtra = new AppSysInfModelList();
+                    DetailRowModel dInfModelExtra = new DetailRowModel();
                     string extraLine = infoStr[index].Trim();
                     dInfModelExtra.Key = extraLine.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModelExtra.Value = extraLine.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
                     dItemModel.theModelList.Add(dInfModelExtra);
 
-                    AppSysInfModelList dInfModel4 = new AppSysInfModelList();
+                    DetailRowModel dInfModel4 = new DetailRowModel();
                     string InstalledOn = infoStr[index].Trim();
                     dInfModel4.Key = InstalledOn.Split(new char[] { ':' }, 2)[0].Trim();
                     string dtsr = InstalledOn.Split(new char[] { ':' }, 2)[1].Trim();
@@ -183,14 +183,14 @@ namespace AppSystemInfo
                     // (possibly empty) string.
                     dItemModel.InstalledOn = dInfModel4.Value;
 
-                    AppSysInfModelList dInfModel5 = new AppSysInfModelList();
+                    DetailRowModel dInfModel5 = new DetailRowModel();
                     string Publisher = infoStr[index].Trim();
                     dInfModel5.Key = Publisher.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel5.Value = Publisher.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
                     dItemModel.theModelList.Add(dInfModel5);
 
-                    AppSysInfModelList dInfModel6 = new AppSysInfModelList();
+                    DetailRowModel dInfModel6 = new DetailRowModel();
                     string UninstallString = infoStr[index].Trim();
                     dInfModel6.Key = UninstallString.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel6.Value = UninstallString.Split(new char[] { ':' }, 2)[1].Trim();

@@ -95,9 +95,9 @@ namespace HotFixInfo
                 while (index < infoStr.Length && infoStr[index].StartsWith(StringTable.GetString(7516)))
                 {
                     HotFixModel dItemModel = new HotFixModel();
-                    dItemModel.theModelList = new List<AppSysInfModelList>();
+                    dItemModel.theModelList = new List<DetailRowModel>();
 
-                    AppSysInfModelList dInfModel = new AppSysInfModelList();
+                    DetailRowModel dInfModel = new DetailRowModel();
                     string HotFixID = infoStr[index].Trim();
                     // A split limited to 2 parts keeps any later colons in the value. A line
                     // without a colon throws IndexOutOfRangeException, which is caught below.
@@ -107,21 +107,21 @@ namespace HotFixInfo
                     dItemModel.theModelList.Add(dInfModel);
                     dItemModel.HotFixID = dInfModel.Value;
 
-                    AppSysInfModelList dInfModel1 = new AppSysInfModelList();
+                    DetailRowModel dInfModel1 = new DetailRowModel();
                     string Caption = infoStr[index].Trim();
                     dInfModel1.Key = Caption.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel1.Value = Caption.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
                     dItemModel.theModelList.Add(dInfModel1);
 
-                    AppSysInfModelList dInfModel2 = new AppSysInfModelList();
+                    DetailRowModel dInfModel2 = new DetailRowModel();
                     string Description = infoStr[index].Trim();
                     dInfModel2.Key = Description.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel2.Value = Description.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
                     dItemModel.theModelList.Add(dInfModel2);
 
-                    AppSysInfModelList dInfModel3 = new AppSysInfModelList();
+                    DetailRowModel dInfModel3 = new DetailRowModel();
                     string InstalledOn = infoStr[index].Trim();
                     dInfModel3.Key = InstalledOn.Split(new char[] { ':' }, 2)[0].Trim();
                     string dtsr = InstalledOn.Split(new char[] { ':' }, 2)[1].Trim();
@@ -140,7 +140,7 @@ namespace HotFixInfo
                     dItemModel.theModelList.Add(dInfModel3);
                     dItemModel.InstalledOn = dInfModel3.Value;
                    
-                    AppSysInfModelList dInfModel4 = new AppSysInfModelList();
+                    DetailRowModel dInfModel4 = new DetailRowModel();
                     string InstalledBy = infoStr[index].Trim();
                     dInfModel4.Key = InstalledBy.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel4.Value = InstalledBy.Split(new char[] { ':' }, 2)[1].Trim();

@@ -25,6 +25,6 @@ namespace quarovik.Models
         /// A public field, not a property, and it starts as null; callers must assign a list before
         /// adding to it.
         /// </summary>
-        public List<AppSysInfModelList> theModelList;
+        public List<DetailRowModel> theModelList;
     }
 }

@@ -23,6 +23,6 @@ namespace quarovik.Models
         /// <summary>
         /// A public field that starts as null, like the one on the application record.
         /// </summary>
-        public List<AppSysInfModelList> theModelList;
+        public List<DetailRowModel> theModelList;
     }
 }

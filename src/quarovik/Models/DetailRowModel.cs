@@ -3,7 +3,7 @@ namespace quarovik.Models
     /// <summary>
     /// One key/value pair of detail for an application or hotfix. It raises no change notice.
     /// </summary>
-    public class AppSysInfModelList
+    public class DetailRowModel
     {
         private string key, value;
 
