@@ -10,7 +10,7 @@ namespace quarovik.Models
     {
         public event PropertyChangedEventHandler PropertyChanged = delegate { };
 
-        private string name, caption, sid, descrition;
+        private string name, caption, sid, description;
 
         #region Local Group
         public string Name
@@ -41,15 +41,14 @@ namespace quarovik.Models
             }
         }
         /// <summary>
-        /// The notice uses "Description", the property name, though the field is spelled
-        /// differently; the string must follow the property.
+        /// The notice uses "Description", the property name; the string must follow the property.
         /// </summary>
         public string Description
         {
-            get { return this.descrition; }
+            get { return this.description; }
             set
             {
-                this.descrition = value;
+                this.description = value;
                 this.PropertyChanged(this, new PropertyChangedEventArgs("Description"));
             }
         }
