@@ -115,12 +115,12 @@ namespace LocalGroupInfo
                         sid = spl[2].Trim();
                         description = spl[3].Trim();
 
-                        LocalGroupModel items = new LocalGroupModel();
-                        items.Name = name;
-                        items.Description = description;
-                        items.Sid = sid;
-                        items.Caption = caption;
-                        list.Add(items);
+                        LocalGroupModel group = new LocalGroupModel();
+                        group.Name = name;
+                        group.Description = description;
+                        group.Sid = sid;
+                        group.Caption = caption;
+                        list.Add(group);
                     }
                     // Assigned only after every row parsed, so a failure partway leaves InfoModels
                     // at its previous value.

@@ -50,8 +50,8 @@ namespace quarovik.Views
                 // not open a page.
                 return;
             }
-            HotFixModel chooseObject = (HotFixModel)e.SelectedItem;
-            Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new HotFixDetailPage(chooseObject));
+            HotFixModel hotFix = (HotFixModel)e.SelectedItem;
+            Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new HotFixDetailPage(hotFix));
         }
     }
 }
