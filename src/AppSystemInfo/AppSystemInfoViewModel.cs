@@ -127,8 +127,8 @@ namespace AppSystemInfo
                 // begin with a marker line, the result is an empty list.
                 while (index < infoStr.Length && infoStr[index].StartsWith(StringTable.GetString(6988)))
                 {
-                    AppSysInfModel dItemModel = new AppSysInfModel();
-                    dItemModel.theModelList = new List<DetailRowModel>();
+                    AppSysInfModel app = new AppSysInfModel();
+                    app.theModelList = new List<DetailRowModel>();
 
                     DetailRowModel dInfModel = new DetailRowModel();
                     string SoftwareName = infoStr[index].Trim();
@@ -138,8 +138,8 @@ namespace AppSystemInfo
                     dInfModel.Key = SoftwareName.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel.Value = SoftwareName.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel);
-                    dItemModel.Name = dInfModel.Value;
+                    app.theModelList.Add(dInfModel);
+                    app.Name = dInfModel.Value;
 
 
                     DetailRowModel dInfModel2 = new DetailRowModel();
@@ -147,55 +147,55 @@ namespace AppSystemInfo
                     dInfModel2.Key = DisplayVersion.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel2.Value = DisplayVersion.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel2);
+                    app.theModelList.Add(dInfModel2);
 
                     DetailRowModel dInfModel3 = new DetailRowModel();
                     string InstallLocation = infoStr[index].Trim();
                     dInfModel3.Key = InstallLocation.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel3.Value = InstallLocation.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel3);
+                    app.theModelList.Add(dInfModel3);
 
                     DetailRowModel dInfModelExtra = new DetailRowModel();
                     string extraLine = infoStr[index].Trim();
                     dInfModelExtra.Key = extraLine.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModelExtra.Value = extraLine.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModelExtra);
+                    app.theModelList.Add(dInfModelExtra);
 
                     DetailRowModel dInfModel4 = new DetailRowModel();
                     string InstalledOn = infoStr[index].Trim();
                     dInfModel4.Key = InstalledOn.Split(new char[] { ':' }, 2)[0].Trim();
-                    string dtsr = InstalledOn.Split(new char[] { ':' }, 2)[1].Trim();
+                    string dateText = InstalledOn.Split(new char[] { ':' }, 2)[1].Trim();
                     try
                     {
                         // The date must match the exact format string under the invariant culture.
                         // If it does not, the value becomes empty and the record is kept.
-                        dInfModel4.Value = DateTime.ParseExact(dtsr, StringTable.GetString(41328), System.Globalization.CultureInfo.InvariantCulture).ToShortDateString();
+                        dInfModel4.Value = DateTime.ParseExact(dateText, StringTable.GetString(41328), System.Globalization.CultureInfo.InvariantCulture).ToShortDateString();
                     }
                     catch
                     {
                         dInfModel4.Value = "";
                     }
                     index++;
-                    dItemModel.theModelList.Add(dInfModel4);
+                    app.theModelList.Add(dInfModel4);
                     // The parsed display date is copied to the record, so both views show the same
                     // (possibly empty) string.
-                    dItemModel.InstalledOn = dInfModel4.Value;
+                    app.InstalledOn = dInfModel4.Value;
 
                     DetailRowModel dInfModel5 = new DetailRowModel();
                     string Publisher = infoStr[index].Trim();
                     dInfModel5.Key = Publisher.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel5.Value = Publisher.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel5);
+                    app.theModelList.Add(dInfModel5);
 
                     DetailRowModel dInfModel6 = new DetailRowModel();
                     string UninstallString = infoStr[index].Trim();
                     dInfModel6.Key = UninstallString.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel6.Value = UninstallString.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel6);
+                    app.theModelList.Add(dInfModel6);
 
                     // Advances to the next marker line. Reaching the end of the output ends the
                     // outer loop.
@@ -204,7 +204,7 @@ namespace AppSystemInfo
                         index++;
                     }
 
-                    list.Add(dItemModel);
+                    list.Add(app);
                 }
             }
             catch (IndexOutOfRangeException)

@@ -94,8 +94,8 @@ namespace HotFixInfo
                 // Output that does not begin with a marker line yields an empty list.
                 while (index < infoStr.Length && infoStr[index].StartsWith(StringTable.GetString(7516)))
                 {
-                    HotFixModel dItemModel = new HotFixModel();
-                    dItemModel.theModelList = new List<DetailRowModel>();
+                    HotFixModel hotFix = new HotFixModel();
+                    hotFix.theModelList = new List<DetailRowModel>();
 
                     DetailRowModel dInfModel = new DetailRowModel();
                     string HotFixID = infoStr[index].Trim();
@@ -104,48 +104,48 @@ namespace HotFixInfo
                     dInfModel.Key = HotFixID.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel.Value = HotFixID.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel);
-                    dItemModel.HotFixID = dInfModel.Value;
+                    hotFix.theModelList.Add(dInfModel);
+                    hotFix.HotFixID = dInfModel.Value;
 
                     DetailRowModel dInfModel1 = new DetailRowModel();
                     string Caption = infoStr[index].Trim();
                     dInfModel1.Key = Caption.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel1.Value = Caption.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel1);
+                    hotFix.theModelList.Add(dInfModel1);
 
                     DetailRowModel dInfModel2 = new DetailRowModel();
                     string Description = infoStr[index].Trim();
                     dInfModel2.Key = Description.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel2.Value = Description.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel2);
+                    hotFix.theModelList.Add(dInfModel2);
 
                     DetailRowModel dInfModel3 = new DetailRowModel();
                     string InstalledOn = infoStr[index].Trim();
                     dInfModel3.Key = InstalledOn.Split(new char[] { ':' }, 2)[0].Trim();
-                    string dtsr = InstalledOn.Split(new char[] { ':' }, 2)[1].Trim();
+                    string dateText = InstalledOn.Split(new char[] { ':' }, 2)[1].Trim();
                     try
                     {
                         // DateTime.Parse here follows the device's current culture, unlike the
                         // exact invariant-culture parse used for software. A value that cannot be
                         // parsed becomes empty.
-                        dInfModel3.Value = DateTime.Parse(dtsr).ToShortDateString();
+                        dInfModel3.Value = DateTime.Parse(dateText).ToShortDateString();
                     }
                     catch
                     {
                         dInfModel3.Value = "";
                     }
                     index++;
-                    dItemModel.theModelList.Add(dInfModel3);
-                    dItemModel.InstalledOn = dInfModel3.Value;
+                    hotFix.theModelList.Add(dInfModel3);
+                    hotFix.InstalledOn = dInfModel3.Value;
                    
                     DetailRowModel dInfModel4 = new DetailRowModel();
                     string InstalledBy = infoStr[index].Trim();
                     dInfModel4.Key = InstalledBy.Split(new char[] { ':' }, 2)[0].Trim();
                     dInfModel4.Value = InstalledBy.Split(new char[] { ':' }, 2)[1].Trim();
                     index++;
-                    dItemModel.theModelList.Add(dInfModel4);
+                    hotFix.theModelList.Add(dInfModel4);
 
                     // Skips to the next marker, or to the end of the output.
                     while (index < infoStr.Length && !infoStr[index].StartsWith(StringTable.GetString(7516)))
@@ -153,7 +153,7 @@ namespace HotFixInfo
                         index++;
                     }
 
-                    list.Add(dItemModel);
+                    list.Add(hotFix);
                 }
             }
             catch (IndexOutOfRangeException)
