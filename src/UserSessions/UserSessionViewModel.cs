@@ -23,8 +23,8 @@ namespace UserSessions
     {
         public string Text;
 
-        List<StatusViewModel> _infoModels;
-        public List<StatusViewModel> InfoModels
+        List<UserSessionModel> _infoModels;
+        public List<UserSessionModel> InfoModels
         {
             get { return _infoModels; }
             set { _infoModels = value; HasNoProcess = _infoModels == null || _infoModels.Count == 0; PropertyChanged.Invoke(this, new PropertyChangedEventArgs("InfoModels")); }
@@ -37,11 +37,11 @@ namespace UserSessions
             set { _hasNoProcess = value; PropertyChanged.Invoke(this, new PropertyChangedEventArgs("HasNoProcess")); }
         }
 
-        public List<StatusViewModel> LoadSessions()
+        public List<UserSessionModel> LoadSessions()
         {
             Stopwatch stopwatch = new Stopwatch();
             stopwatch.Start();
-            List <StatusViewModel> procinfomodels = new List<StatusViewModel>();
+            List <UserSessionModel> sessions = new List<UserSessionModel>();
 
             SshCommand result = null;
 
@@ -56,15 +56,13 @@ namespace UserSessions
                     }
                     else
                     {
-                        string processcommandline = "Get-Process -IncludeUserName";
-
-                        result = App.sshconnection.RunCommand("$processes=" + processcommandline +";foreach ($item in $processes) { $path = $($item.Path); $result = Get-WmiObject -Class Win32_Process -Filter \"ProcessId = '$($item.Id)'\" | Select-Object GetOwner;$properties = $result.GetOwner();if ([string]::IsNullOrWhiteSpace($properties.Domain)) { $path = \"$($properties.User)\\$($path)\" } else { $path = \"$($properties.Domain)\\$($properties.User)\\$($path)\"}; echo \"id|$($item.Id)|name|$($item.ProcessName)|owner|$($path)|path|$($item.Path)\"; };");
+                        result = App.sshconnection.RunCommand("$processes=Get-Process -IncludeUserName;foreach ($item in $processes) { $path = $($item.Path); $result = Get-WmiObject -Class Win32_Process -Filter \"ProcessId = '$($item.Id)'\" | Select-Object GetOwner;$properties = $result.GetOwner();if ([string]::IsNullOrWhiteSpace($properties.Domain)) { $path = \"$($properties.User)\\$($path)\" } else { $path = \"$($properties.Domain)\\$($properties.User)\\$($path)\"}; echo \"id|$($item.Id)|name|$($item.ProcessName)|owner|$($path)|path|$($item.Path)\"; };");
                     }
                 }
                 catch (Exception)
                 {
                     Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "Error executing command/s. There is something wrong with the connection or the remote server. Please report this issue in GitHub.", "OK");
-                    return procinfomodels;
+                    return sessions;
                 }
 
                 stopwatch.Stop();
@@ -72,7 +70,7 @@ namespace UserSessions
                 string commandresults = result.Result;
 
                 if (commandresults == "")
-                    return procinfomodels;
+                    return sessions;
 
                 string[] lines = commandresults.Trim(new Char[] { '\r', '\n' }).Split('\n');
 
@@ -83,14 +81,14 @@ namespace UserSessions
                     string[] properties = line.Split('|');
 
                     string username = properties[3];
-                    string pid = properties[1].ToString();
+                    string pid = properties[1];
 
-                    StatusViewModel procinfomodel = new StatusViewModel();
-                    procinfomodel.Id = pid;
-                    procinfomodel.UserName = username;
-                    procinfomodel.State = properties[5];
+                    UserSessionModel session = new UserSessionModel();
+                    session.Id = pid;
+                    session.UserName = username;
+                    session.State = properties[5];
 
-                    procinfomodels.Add(procinfomodel);
+                    sessions.Add(session);
                 }
             }
             catch (IndexOutOfRangeException)
@@ -106,7 +104,7 @@ namespace UserSessions
                 Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error", "An error has occured.", "OK");
             }
 
-            return procinfomodels;
+            return sessions;
         }
 
         public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 
 namespace GpuMonitor
 {
-	internal class MonitorViewModel : INotifyPropertyChanged
+	internal class GPUpdateViewModel : INotifyPropertyChanged
 	{
 		/// <summary>
 		/// Characters the shell treats as separators, substitution, quoting or redirection; a
@@ -78,8 +78,7 @@ namespace GpuMonitor
 				// example 1.234 seconds.
 				stopwatch.Stop();
 				this.Time = stopwatch.Elapsed.TotalSeconds.ToString(Localization.StringTable.GetString(2754)) + Localization.StringTable.GetString(2766);
-				string output = command.Result;
-				this.GPUOutput = output;
+				this.GPUOutput = command.Result;
 			}
 			catch (IndexOutOfRangeException)
 			{
